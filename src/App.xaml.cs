@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using System.Threading.Tasks;
 using AldaVan.Onstage.Core.Helpers;
 using AldaVan.Onstage.Core.Services.Storage;
@@ -78,7 +79,7 @@ namespace AldaVan.Onstage.Core
             // language.
             AldaVan.Onstage.Resources.Translations.Culture = DependencyService.Resolve<ITranslationService>().GetCulture();
 
-            var storageService = DependencyService.Resolve<IStorageService>() ?? throw new ArgumentNullException(nameof(storageService), "Storage service cannot be null.");
+            var storageService = DependencyService.Resolve<IStorageService>() ?? throw new ArgumentNullException(nameof(IStorageService), "Storage service cannot be null.");
 
             // Clears the stored stream keys so they do not carry over between sessions. This is
             // not awaited, so navigation can start before the removal finishes.
@@ -97,7 +98,7 @@ namespace AldaVan.Onstage.Core
 
         protected override void OnSleep()
         {
-            var storageService = DependencyService.Resolve<IStorageService>() ?? throw new ArgumentNullException(nameof(storageService), "Storage service cannot be null.");
+            var storageService = DependencyService.Resolve<IStorageService>() ?? throw new ArgumentNullException(nameof(IStorageService), "Storage service cannot be null.");
 
             Task.Run(async () =>
             {

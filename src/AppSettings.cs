@@ -10,7 +10,10 @@ namespace AldaVan.Onstage.Core
 
         private const string _defaultApiEndpoint = "https://api-gateway.example/eventapp/v1";
 
-        public const string ApiEndpoint = "https://api-gateway.example/eventapp/v1";
+        /// <summary>
+        /// The events API address: the stored "ApiEndpoint" preference, else the default.
+        /// </summary>
+        public static string ApiEndpoint => Preferences.Get(nameof(ApiEndpoint), _defaultApiEndpoint);
 
         public const string AuthorizationHeader = "Ocp-Apim-Subscription-Key: YOUR_SUBSCRIPTION_KEY";
 

@@ -6,7 +6,7 @@ namespace AldaVan.Onstage.Core.Views
 {
     public partial class DiscoverPage : ContentPage
     {
-        void ApplyBindings(ActivityIndicator busyIndicator, Button streamButton)
+        void ApplyBindings(ActivityIndicator busyIndicator, ImageButton streamButton)
         {
             SearchBar.SetBinding(SearchBar.SearchCommandProperty, nameof(DiscoverViewModel.SearchCommand));
 
@@ -20,7 +20,7 @@ namespace AldaVan.Onstage.Core.Views
             listView.SetBinding(ListView.IsRefreshingProperty, nameof(DiscoverViewModel.IsBusy), BindingMode.TwoWay);
 
             streamButton.SetBinding(VisualElement.IsVisibleProperty, nameof(DiscoverViewModel.LiveStreamEnabled));
-            streamButton.SetBinding(Button.CommandProperty, nameof(DiscoverViewModel.ShowStreamCommand));
+            streamButton.SetBinding(ImageButton.CommandProperty, nameof(DiscoverViewModel.ShowStreamCommand));
         }
 
         async Task ShowNotification() 

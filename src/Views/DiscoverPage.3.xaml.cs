@@ -10,6 +10,9 @@ namespace AldaVan.Onstage.Core.Views
     {
         private sealed partial class DiscoverEventTemplate
         {
+            internal object[] parentValues;
+            internal object root;
+
             /// <summary>
             /// Builds one list cell by hand; the tree mirrors a XAML template, so a missing style
             /// key throws here rather than failing silently.

@@ -6,8 +6,6 @@ namespace AldaVan.Onstage.Core.Views
     using AldaVan.Onstage.Core.Converters;
     using AldaVan.Onstage.Core.Extensions;
     using AldaVan.Onstage.Core.Models;
-    using AldaVan.Onstage.Core.Services.System;
-    using AldaVan.Onstage.Core.ViewModels.Discover.Base;
     using AldaVan.Onstage.Core.ViewModels.Discover;
     using AldaVan.Onstage.Core.ViewModels.MainPages;
     using AldaVan.Onstage.Core.Views.Styles;
@@ -15,6 +13,11 @@ namespace AldaVan.Onstage.Core.Views
 
     public partial class DiscoverPage : ContentPage
     {
+        private Grid NotificationsContainer;
+        private Label NotificationLabel;
+        private SearchBar SearchBar;
+        private ListView listView;
+
         /// <summary>
         /// Builds the page in code; resources are added before the controls so styles and
         /// converters exist when looked up. Busy indicator, list and stream button share row 1 and
@@ -169,7 +172,7 @@ namespace AldaVan.Onstage.Core.Views
             listView.Footer = footer;
 
             var itemTemplate = new DataTemplate();
-            var templateLoader = new EventTemplateLoader
+            var templateLoader = new DiscoverEventTemplate
             {
                 parentValues = new object[] { itemTemplate, listView, content, this },
                 root = this
@@ -186,6 +189,7 @@ namespace AldaVan.Onstage.Core.Views
             content.Children.Add(streamButton);
 
             Content = content;
+            ApplyBindings(busyIndicator, streamButton);
         }
 
         /// <summary>

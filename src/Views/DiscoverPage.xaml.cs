@@ -30,13 +30,9 @@ namespace AldaVan.Onstage.Core.Views
             MessagingCenter.Subscribe<DiscoverViewModel, string>(this, "SHOW_NOTIFICATION", (sender, args) =>
             {
                 NotificationLabel.Text = args;
-                // The banner is hidden 5 seconds after each message; a second message within that
-                // time schedules its own hide.
-                Device.InvokeOnMainThreadAsync(async () =>
-                {
-                    await Task.Delay(5000);
-                    await NotificationsContainer?.TranslateTo(0, -90, 250, null);
-                });
+                // The banner slides in and is hidden again 5 seconds later; a second message
+                // within that time schedules its own hide.
+                Device.InvokeOnMainThreadAsync(ShowNotification);
             });
 
             // Runs on every appearance, so InitializeAsync is called again each time the page

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using AldaVan.Onstage.Core.Extensions;
-using AldaVan.Onstage.Core.Resources.Validators;
 using AldaVan.Onstage.Core.ViewModels;
 using AldaVan.Onstage.Core.ViewModels.Details;
 using AldaVan.Onstage.Core.ViewModels.MainPages;
@@ -12,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AldaVan.Onstage.Core.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EventDetailsPage : ContentPage
     {
         /// <summary>

@@ -1,4 +1,3 @@
-using AldaVan.Onstage.Core.Ioc;
 using AldaVan.Onstage.Core.ViewModels.Details;
 using AldaVan.Onstage.Core.Views.Templates;
 using FFImageLoading.Forms;
@@ -8,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AldaVan.Onstage.Core.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EventDetailsPage : ContentPage
     {
         /// <summary>

@@ -9,20 +9,17 @@ namespace AldaVan.Onstage.Core.Views
 {
     public partial class EventDetailsPage : ContentPage
     {
-        public EventDetailsPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Handlers write the event value back onto the control; e.Value is converted with en-US so
-        /// a string value parses with '.' as the decimal separator whatever the device culture.
+        /// a string value parses with '.' as the decimal separator whatever the device culture. A
+        /// completed change is stored as the event's rating.
         /// </summary>
         private void RatingControlOnValueChangeCompleted(object sender, ValueEventArgs e)
         {
             var sfRating = (SfRating)sender;
             sfRating.Value = Convert.ToDouble(e.Value,
                 System.Globalization.CultureInfo.CreateSpecificCulture("en-US"));
+            vm.RateEventCommand.Execute(sfRating.Value);
         }
 
         private void RatingControlOnValueChanged(object sender, ValueEventArgs e)

@@ -5,16 +5,10 @@ using Xamarin.Forms.Xaml;
 
 namespace AldaVan.Onstage.Core.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EventDetailsPage : ContentPage
     {
         double _scrollYPosition;
         NavigationPage _navigationPage;
-
-        public EventDetailsPage()
-        {
-            InitializeComponent();
-        }
 
         protected override void OnAppearing()
         {

@@ -7,8 +7,11 @@ namespace AldaVan.Onstage.Core.Views
 {
     public partial class EventsAtPlacePage
     {
-        private sealed partial class y
+        private sealed partial class EventItemTemplate
         {
+            internal object[] parentValues;
+            internal object root;
+
             /// <summary>
             /// Builds one list cell per event; every binding resolves against the cell's
             /// BindingContext, so the item type must expose EventDate, Image, IsStored, IsPremium,

@@ -1,5 +1,4 @@
 using AldaVan.Onstage.Core.ViewModels.Discover;
-using AldaVan.Onstage.Core.ViewModels.EventPage;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

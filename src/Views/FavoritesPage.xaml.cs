@@ -4,6 +4,8 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
+using ListView = Xamarin.Forms.ListView;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 
 namespace AldaVan.Onstage.Core.Views
 {

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 using Page = Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
 namespace AldaVan.Onstage.Core.Views
@@ -29,7 +30,7 @@ namespace AldaVan.Onstage.Core.Views
             var vm = (LiveStreamViewModel)BindingContext;
             // The view model loads on a worker thread while the animation starts on the main
             // thread; neither waits for the other.
-            Task.Run(async () => await vm.InitializeAsync(navigationData: null));
+            Task.Run(async () => await vm.InitializeAsync(parameter: null));
             Device.InvokeOnMainThreadAsync(async () => await InitializeView());
             base.OnAppearing();
         }

@@ -9,7 +9,10 @@ using Akavache;
 
 namespace AldaVan.Onstage.Core.Services.Cache
 {
-    public class DetailsCacheService : ICacheService<EventDto>
+    /// <summary>
+    /// The cache rules shared by the details and discover caches.
+    /// </summary>
+    public class CacheService<T> : ICacheService<T>
     {
         /// <summary>
         /// All instances share the same persistent local store.
@@ -21,7 +24,7 @@ namespace AldaVan.Onstage.Core.Services.Cache
         /// </summary>
         private static DateTimeOffset DefaultExpiryTime => DateTimeOffset.Now.AddMinutes(30);
 
-        public async Task<IEnumerable<EventDto>> GetOrFetchAllAsync(Func<Task<IEnumerable<EventDto>>> fetchFunc, bool forceRefresh = false)
+        public async Task<IEnumerable<T>> GetOrFetchAllAsync(Func<Task<IEnumerable<T>>> fetchFunc, bool forceRefresh = false)
         {
             try
             {
@@ -29,9 +32,9 @@ namespace AldaVan.Onstage.Core.Services.Cache
                 if (forceRefresh)
                     await fetchFunc();
 
-                var cachedEvents = await Cache.GetAllObjects<EventDto>();
+                var cachedEvents = await Cache.GetAllObjects<T>();
 
-                var eventDtos = cachedEvents ?? Enumerable.Empty<EventDto>();
+                var eventDtos = cachedEvents ?? Enumerable.Empty<T>();
 
                 // An empty or null cache result falls back to fetchFunc. That result is returned
                 // without being written to the cache.
@@ -47,10 +50,10 @@ namespace AldaVan.Onstage.Core.Services.Cache
             }
         }
 
-        public async Task<EventDto> GetOrFetchAsync(
+        public async Task<T> GetOrFetchAsync(
             string clientId,
             string eventId,
-            Func<Task<EventDto>> fetchFunc,
+            Func<Task<T>> fetchFunc,
             bool forceRefresh = false,
             DateTimeOffset? defaultExpiryTime = null
         )
@@ -82,7 +85,7 @@ namespace AldaVan.Onstage.Core.Services.Cache
         {
             try
             {
-                await Cache.InvalidateObject<EventDto>(GetKey(clientId, eventId));
+                await Cache.InvalidateObject<T>(GetKey(clientId, eventId));
             }
             catch (Exception exception)
             {
@@ -109,5 +112,9 @@ namespace AldaVan.Onstage.Core.Services.Cache
         /// Joins the two ids with an underscore, so "7" and "42" give the key "7_42".
         /// </summary>
         private static string GetKey(string clientId, string eventId) => $"{clientId}_{eventId}";
+    }
+
+    public class DetailsCacheService : CacheService<EventDto>
+    {
     }
 }

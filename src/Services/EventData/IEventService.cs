@@ -10,7 +10,7 @@ namespace AldaVan.Onstage.Core.Services.EventData
     /// Every request asks for the connection to be kept open, so calls made one after another can
     /// reuse it.
     /// </summary>
-    [Headers("Connection: keep-alive")]
+    [Headers("Ocp-Apim-Subscription-Key: YOUR_SUBSCRIPTION_KEY", "Accept: application/json", "Canary: false", "Connection: keep-alive")]
     public interface IEventService
     {
         /// <summary>
@@ -36,7 +36,7 @@ namespace AldaVan.Onstage.Core.Services.EventData
         /// their current event data.
         /// </summary>
         [Post("/api/event/favourites")]
-        Task<IEnumerable<DiscoverEventDto>> GetFavoriteEventsAsync(IEnumerable<EventStorageDto> events);
+        Task<IEnumerable<DiscoverEventDto>> GetFavoriteEventsAsync([Body] IEnumerable<EventStorageDto> events);
 
         [Get("/api/event/search")]
         Task<IEnumerable<DiscoverEventDto>> SearchEventsAsync([Query] SearchQueryParams queryParams);

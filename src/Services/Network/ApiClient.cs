@@ -12,6 +12,6 @@ namespace AldaVan.Onstage.Core.Services.Network
         /// Every call creates a new HttpClient, and the tracer logs no message parts.
         /// </summary>
         public IEventService CreateClient() => RestService.For<IEventService>(
-            new HttpClient(new HttpTracerHandler(HttpMessageParts.None)) { BaseAddress = new Uri("https://events-api.example/v1") });
+            new HttpClient(new HttpTracerHandler(HttpMessageParts.None)) { BaseAddress = new Uri(AppSettings.ApiEndpoint) });
     }
 }

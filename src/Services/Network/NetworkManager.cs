@@ -111,9 +111,9 @@ namespace AldaVan.Onstage.Core.Services.Network
                 return await _detailsCache.GetOrFetchAsync(
                     clientId: clientId,
                     eventId: eventId,
-                    funcFetch: () => FetchEventDetailsAsync(clientId, eventId),
+                    fetchFunc: () => FetchEventDetailsAsync(clientId, eventId),
                     forceRefresh: forceRefresh,
-                    expiration: DateTimeOffset.Now.AddMinutes(5));
+                    defaultExpiryTime: DateTimeOffset.Now.AddMinutes(5));
             }
             catch (Exception exc)
             {

@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using AldaVan.Onstage.Core.Dtos;
 using AldaVan.Onstage.Core.Services.Navigation;
 using AldaVan.Onstage.Core.Services.Translation;
-using AldaVan.Onstage.Core.ViewModels.Capabilities;
+using AldaVan.Onstage.Core.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Microsoft.AppCenter.Analytics;
@@ -27,9 +27,9 @@ namespace AldaVan.Onstage.Core.ViewModels.Details
 
         protected override async Task OnShowCommand()
         {
-            Analytics.TrackEvent(EventTitle.EnterWorkDetailsScreen, new Dictionary<string, string>
+            Analytics.TrackEvent(AnalyticsEvents.ENTER_WORK_DETAILS_SCREEN, new Dictionary<string, string>
             {
-                { EventProperty.WorkTitle, Title }
+                { "workTitle", Title }
             });
 
             // Passes this instance, so the modal shows the same data that was logged.

@@ -1,7 +1,5 @@
 using System.Threading.Tasks;
-using AldaVan.Onstage.Core.Models.Dto;
 using AldaVan.Onstage.Core.Services.Navigation;
-using AldaVan.Onstage.Core.ViewModels.Artist;
 
 namespace AldaVan.Onstage.Core.ViewModels.MainPages
 {

@@ -7,7 +7,6 @@ using System.Net;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using AldaVan.Onstage.Core.Config;
 using AldaVan.Onstage.Core.Dtos;
 using AldaVan.Onstage.Core.Exceptions;
 using AldaVan.Onstage.Core.Helpers;
@@ -159,7 +158,7 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
         public HtmlWebViewSource HtmlContent
         {
             get => htmlContent;
-            private set => SetProperty(ref htmlContent, value);
+            set => SetProperty(ref htmlContent, value);
         }
 
         public string City

@@ -117,6 +117,12 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
 			Events.AddRange(events.Select(MapToViewModel).OrderBy(e => e.EventDate));
 		}
 
+		/// <summary>
+		/// Fetches the events held at Place through the network manager and its discover cache.
+		/// </summary>
+		private Task<IEnumerable<DiscoverEventDto>> FetchDiscoverEventsAsync(bool forceRefresh = false)
+			=> NetworkManager.Instance.GetEventsFromPlaceAsync(Place, forceRefresh);
+
 		private async Task ShowDetails(DiscoverEventViewModel eventViewModel)
 		{
 			try

@@ -14,7 +14,6 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
     using Services.Navigation;
     using Services.Network;
     using Services.Storage;
-    using Views.Modals;
     using Xamarin.Forms;
 
     /// <summary>

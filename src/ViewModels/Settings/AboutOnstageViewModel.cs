@@ -2,8 +2,6 @@ using System.Threading.Tasks;
 using AldaVan.Onstage.Core.Services.Dialog;
 using AldaVan.Onstage.Core.Services.Navigation;
 using Xamarin.Forms;
-using ContentPage = AldaVan.Onstage.Core.Views.Templates.ContentPage;
-using ListView = AldaVan.Onstage.Core.Views.Templates.ListView;
 
 namespace AldaVan.Onstage.Core.ViewModels.Settings
 {
@@ -45,7 +43,7 @@ namespace AldaVan.Onstage.Core.ViewModels.Settings
         {
             // Navigation is awaited before the base records the analytics event, so a navigation
             // that throws records no event.
-            await NavigationService.NavigateToAsync<AboutOnstageViewModel>();
+            await NavigationService.NavigateToAsync<AboutOnstageViewModel>(Title);
             await base.OnShowSettingCommand();
         }
     }

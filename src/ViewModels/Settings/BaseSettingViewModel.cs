@@ -69,9 +69,14 @@ namespace AldaVan.Onstage.Core.ViewModels.Settings
         }
 
         /// <summary>
-        /// Default does nothing; subclasses set Content and then call this.
+        /// Takes the row's title when one is passed; subclasses set Content and then call this.
         /// </summary>
-        public virtual async Task InitializeAsync(object parameter = null) => await Task.CompletedTask;
+        public virtual async Task InitializeAsync(object parameter = null)
+        {
+            if (parameter is string title)
+                Title = title;
+            await Task.CompletedTask;
+        }
 
         protected virtual async Task OnShowSettingCommand()
         {
@@ -86,12 +91,11 @@ namespace AldaVan.Onstage.Core.ViewModels.Settings
         }
 
         /// <summary>
-        /// Assumes the settings page was shown modally; it closes it through the modal navigation
-        /// call.
+        /// Settings pages are pushed onto the settings tab, so back pops the page.
         /// </summary>
         protected virtual async Task OnBackCommand()
         {
-            await NavigationService.NavigateFromModalAsync();
+            await NavigationService.NavigateBackAsync();
         }
     }
 }

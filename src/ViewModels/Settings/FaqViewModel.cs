@@ -59,7 +59,7 @@ ONSTAGE minimum system requirements: iOS 9 and above for iPhones; for Android de
         {
             // Navigation runs first and the analytics event only after it completes, matching the
             // about page.
-            await NavigationService.NavigateToAsync<FaqViewModel>();
+            await NavigationService.NavigateToAsync<FaqViewModel>(Title);
             await base.OnShowSettingCommand();
         }
     }

@@ -65,7 +65,7 @@ namespace AldaVan.Onstage.Core.ViewModels.Settings
             {
                 // Navigation happens before the base call, so any base behaviour runs after the
                 // terms page has been pushed.
-                await NavigationService.NavigateToAsync<TermsOfServiceViewModel>();
+                await NavigationService.NavigateToAsync<TermsOfServiceViewModel>(Title);
                 await base.OnShowSettingCommand();
             }
             catch (Exception ex)

@@ -2,6 +2,7 @@ using AldaVan.Onstage.Core.ViewModels.MainPages;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 
 namespace AldaVan.Onstage.Core.Views.Settings
 {

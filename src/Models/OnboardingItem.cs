@@ -1,0 +1,7 @@
+namespace AldaVan.Onstage.Core.Models
+{
+    public class OnboardingItem
+    {
+        public string ImageSource { get; set; }
+    }
+}
