@@ -22,7 +22,7 @@ namespace Xamarin.Essentials
         /// <summary>Every request handed to another app of the device, in order, as "App: detail".</summary>
         public static List<string> Requests { get; } = new List<string>();
 
-        internal static Task Record(string request)
+        public static Task Record(string request)
         {
             lock (Requests) Requests.Add(request);
             Console.WriteLine("[device] " + request);

@@ -15,8 +15,6 @@ namespace AldaVan.Onstage.Tests
     /// <summary>The rules the jobs rest on, through the app's own services.</summary>
     public class RuleTests
     {
-        static RuleTests() => Device.UseFreshDataDirectory();
-
         static async Task<ApiException> ApiError(HttpStatusCode code) =>
             await ApiException.Create(new HttpRequestMessage(HttpMethod.Get, "http://127.0.0.1/"), HttpMethod.Get,
                 new HttpResponseMessage(code), new RefitSettings());
@@ -45,13 +43,14 @@ namespace AldaVan.Onstage.Tests
         public async Task Details_cache_serves_until_expiry_then_fetches_again()
         {
             var cache = new DetailsCacheService();
+            var client = Guid.NewGuid().ToString();
             var fetches = 0;
             Task<EventDto> Fetch() => Task.FromResult(new EventDto { EventId = "e", Title = $"fetch {++fetches}" });
 
-            var first = await cache.GetOrFetchAsync("c-cache", "e", Fetch, defaultExpiryTime: DateTimeOffset.Now.AddMinutes(5));
-            var cached = await cache.GetOrFetchAsync("c-cache", "e", Fetch);
-            await cache.GetOrFetchAsync("c-cache", "old", Fetch, defaultExpiryTime: DateTimeOffset.Now.AddSeconds(-1));
-            var expired = await cache.GetOrFetchAsync("c-cache", "old", Fetch);
+            var first = await cache.GetOrFetchAsync(client, "e", Fetch, defaultExpiryTime: DateTimeOffset.Now.AddMinutes(5));
+            var cached = await cache.GetOrFetchAsync(client, "e", Fetch);
+            await cache.GetOrFetchAsync(client, "old", Fetch, defaultExpiryTime: DateTimeOffset.Now.AddSeconds(-1));
+            var expired = await cache.GetOrFetchAsync(client, "old", Fetch);
 
             Assert.Equal("fetch 1", first.Title);
             Assert.Equal("fetch 1", cached.Title);
@@ -62,7 +61,7 @@ namespace AldaVan.Onstage.Tests
         public async Task Favourites_round_trip_through_storage()
         {
             var storage = new StorageService();
-            var favourite = new FavoriteViewModel(null, storage) { ClientId = "c-store", EventId = "7" };
+            var favourite = new FavoriteViewModel(null, storage) { ClientId = Guid.NewGuid().ToString(), EventId = "7" };
 
             Assert.False(await storage.IsSavedAsync(favourite));
             await storage.AddAsync(favourite);

@@ -158,12 +158,12 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
                 watch.Start();
                 location = await _locationService.GetCurrentOrLastLocationAsync().ConfigureAwait(false);
                 watch.Stop();
-                // A null location only sets the notification text. The next statement still reads
-                // location.Latitude, which throws and ends in the general catch, so UnknownError
-                // replaces this message.
+                // A null location sets the notification text, and events are then requested at 0,0
+                // so the screen is not left empty.
                 if (location == null)
                 {
                     errorMessage = Translations.MissingLocationPermissions;
+                    location = new Location(0, 0);
                 }
 
                 watch.Restart();

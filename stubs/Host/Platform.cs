@@ -1,0 +1,242 @@
+// The host stand-in for the phone platform (what the Android head and Xamarin.Forms' Android platform do),
+// limited to what the shared app needs to run: one UI thread, timers and an animation ticker, system
+// resources, page Appearing/Disappearing as pages are shown, alerts and action sheets (printed and answered
+// by whoever drives the host), and the platform services the app resolves. No rendering.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using AldaVan.Onstage.Core.Interfaces;
+using AldaVan.Onstage.Core.Services.Settings;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace Onstage.Host
+{
+    /// <summary>An alert or action sheet the app showed, and the answer it got.</summary>
+    public class Dialog
+    {
+        public string Title { get; set; }
+        public string Message { get; set; }
+        /// <summary>The buttons in order: accept (or the sheet's choices), then cancel.</summary>
+        public List<string> Buttons { get; } = new List<string>();
+        public string Cancel { get; set; }
+        public string Answer { get; set; }
+        public override string ToString() => $"{Title}: {Message} [{string.Join(" | ", Buttons)}] -> {Answer ?? "(dismissed)"}";
+    }
+
+    public sealed class Phone : IPlatformServices, ISettingsService, INavigationBarInfo
+    {
+        readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+        readonly Thread _uiThread;
+        List<Page> _shown = new List<Page>();
+
+        public static Phone Current { get; private set; }
+
+        /// <summary>Every dialog shown, in order.</summary>
+        public List<Dialog> Dialogs { get; } = new List<Dialog>();
+
+        /// <summary>Picks the answer to a dialog (a button text, or null to dismiss); by default the first button.</summary>
+        public Func<Dialog, string> AnswerDialog { get; set; } = dialog => dialog.Buttons.FirstOrDefault();
+
+        /// <summary>Called with each page as it is shown.</summary>
+        public event Action<Page> PageShown;
+
+        /// <summary>The page on the screen: the top modal page, else the current page of the current tab.</summary>
+        public Page ShownPage => Invoke(() =>
+        {
+            UpdateShownPages();
+            return _shown.LastOrDefault();
+        });
+
+        /// <summary>Starts the phone with its device language.</summary>
+        public Phone(string language = "en-US")
+        {
+            Current = this;
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture =
+                CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo(language);
+            _uiThread = new Thread(Loop) { IsBackground = true, Name = "UI" };
+            _uiThread.Start();
+            Device.PlatformServices = this;
+            Device.Info = new HostDeviceInfo();
+            Device.SetIdiom(TargetIdiom.Phone);
+            DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+            DependencyService.RegisterSingleton<ISettingsService>(this);
+            DependencyService.RegisterSingleton<INavigationBarInfo>(this);
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) =>
+            {
+                var dialog = Show(new Dialog { Title = args.Title, Message = args.Message, Cancel = args.Cancel },
+                    new[] { args.Accept, args.Cancel });
+                args.SetResult(dialog.Answer != null && dialog.Answer == args.Accept);
+            });
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) =>
+            {
+                var dialog = Show(new Dialog { Title = args.Title, Cancel = args.Cancel },
+                    args.Buttons.Concat(new[] { args.Destruction, args.Cancel }));
+                args.SetResult(dialog.Answer);
+            });
+        }
+
+        Dialog Show(Dialog dialog, IEnumerable<string> buttons)
+        {
+            dialog.Buttons.AddRange(buttons.Where(b => b != null));
+            dialog.Answer = AnswerDialog(dialog);
+            lock (Dialogs) Dialogs.Add(dialog);
+            Console.WriteLine("[dialog] " + dialog);
+            return dialog;
+        }
+
+        void Loop()
+        {
+            SynchronizationContext.SetSynchronizationContext(new UiContext(this));
+            foreach (var action in _queue.GetConsumingEnumerable())
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception exception)
+                {
+                    Console.WriteLine("[ui] unhandled " + exception);
+                }
+                if (_queue.Count == 0) UpdateShownPages();
+            }
+        }
+
+        /// <summary>Runs the action on the UI thread and waits for it.</summary>
+        public T Invoke<T>(Func<T> func)
+        {
+            if (!IsInvokeRequired) return func();
+            var done = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            BeginInvokeOnMainThread(() =>
+            {
+                try { done.SetResult(func()); }
+                catch (Exception exception) { done.SetException(exception); }
+            });
+            return done.Task.GetAwaiter().GetResult();
+        }
+
+        public void Invoke(Action action) => Invoke(() => { action(); return 0; });
+
+        /// <summary>Waits until the UI thread has run everything posted so far.</summary>
+        public void Settle() => Invoke(() => { });
+
+        /// <summary>
+        /// Sends Appearing and Disappearing as a device does: to the pages that came on and went off
+        /// the screen since the last look.
+        /// </summary>
+        void UpdateShownPages()
+        {
+            var shown = new List<Page>();
+            var page = Application.Current?.MainPage;
+            var modal = page?.Navigation.ModalStack.LastOrDefault()
+                        ?? ((page as TabbedPage)?.CurrentPage)?.Navigation.ModalStack.LastOrDefault();
+            for (page = modal ?? page; page != null; page = (page as IPageContainer<Page>)?.CurrentPage)
+                shown.Add(page);
+            if (shown.SequenceEqual(_shown)) return;
+            var previous = _shown;
+            _shown = shown;
+            foreach (var gone in Enumerable.Reverse(previous).Where(p => !shown.Contains(p))) gone.SendDisappearing();
+            foreach (var come in shown.Where(p => !previous.Contains(p))) come.SendAppearing();
+            if (!ReferenceEquals(shown.LastOrDefault(), previous.LastOrDefault()) && shown.Count > 0)
+            {
+                Console.WriteLine($"[screen] {shown.Last().GetType().Name} \"{shown.Last().Title}\"");
+                PageShown?.Invoke(shown.Last());
+            }
+        }
+
+        public bool IsInvokeRequired => Thread.CurrentThread != _uiThread;
+
+        public string RuntimePlatform => Device.Android;
+
+        public OSAppTheme RequestedTheme => OSAppTheme.Dark;
+
+        public void BeginInvokeOnMainThread(Action action) => _queue.Add(action);
+
+        public void StartTimer(TimeSpan interval, Func<bool> callback)
+        {
+            Timer timer = null;
+            timer = new Timer(_ => BeginInvokeOnMainThread(() =>
+            {
+                if (!callback()) timer.Dispose();
+            }), null, interval, interval);
+        }
+
+        public Ticker CreateTicker() => new HostTicker(this);
+
+        public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
+
+        public string GetHash(string input) => GetMD5Hash(input);
+
+        public string GetMD5Hash(string input) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(input)));
+
+        public Color GetNamedColor(string name) => Color.Default;
+
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            NamedSize.Micro => 10, NamedSize.Small => 14, NamedSize.Large => 22, NamedSize.Title => 24, NamedSize.Header => 96,
+            NamedSize.Subtitle => 16, NamedSize.Caption => 12, _ => 16
+        };
+
+        /// <summary>Without renderers a view asks for a size from its text, or a fixed box.</summary>
+        public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
+        {
+            var text = (view as Label)?.Text ?? (view as Button)?.Text ?? string.Empty;
+            var width = Math.Min(Math.Max(text.Length * 8, 40), double.IsInfinity(widthConstraint) ? 400 : widthConstraint);
+            return new SizeRequest(new Size(width, 20 * Math.Max(1, Math.Ceiling(text.Length * 8 / Math.Max(width, 1)))));
+        }
+
+        public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
+            await new HttpClient().GetStreamAsync(uri, cancellationToken);
+
+        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+
+        public void OpenUriAction(Uri uri) => Xamarin.Essentials.Emulator.Record("Launcher: " + uri.AbsoluteUri);
+
+        public void QuitApplication() => Console.WriteLine("[host] quit");
+
+        /// <summary>ISettingsService: the phone opens the app's page in its settings.</summary>
+        public void OpenAppSettings() => Xamarin.Essentials.Emulator.Record("Settings: app settings");
+
+        /// <summary>INavigationBarInfo: the host's screen has a 48-unit navigation bar.</summary>
+        public int GetNavigationBarHeight() => 48;
+
+        class UiContext : SynchronizationContext
+        {
+            readonly Phone _phone;
+            public UiContext(Phone phone) => _phone = phone;
+            public override void Post(SendOrPostCallback d, object state) => _phone.BeginInvokeOnMainThread(() => d(state));
+            public override void Send(SendOrPostCallback d, object state) => _phone.Invoke(() => d(state));
+        }
+
+        class HostTicker : Ticker
+        {
+            readonly Phone _phone;
+            Timer _timer;
+            public HostTicker(Phone phone) => _phone = phone;
+            protected override void EnableTimer() =>
+                _timer = new Timer(_ => _phone.BeginInvokeOnMainThread(() => SendSignals()), null, 0, 16);
+            protected override void DisableTimer() => _timer?.Dispose();
+        }
+
+        class HostDeviceInfo : DeviceInfo
+        {
+            public override Size PixelScreenSize => new Size(1080, 1920);
+            public override Size ScaledScreenSize => new Size(360, 640);
+            public override double ScalingFactor => 3;
+        }
+
+        class SystemResources : ISystemResourcesProvider
+        {
+            public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+        }
+    }
+}
