@@ -145,7 +145,11 @@ namespace Onstage.Host
             var previous = _shown;
             _shown = shown;
             foreach (var gone in Enumerable.Reverse(previous).Where(p => !shown.Contains(p))) gone.SendDisappearing();
-            foreach (var come in shown.Where(p => !previous.Contains(p))) come.SendAppearing();
+            foreach (var come in shown.Where(p => !previous.Contains(p)))
+            {
+                come.IsPlatformEnabled = true;
+                come.SendAppearing();
+            }
             if (!ReferenceEquals(shown.LastOrDefault(), previous.LastOrDefault()) && shown.Count > 0)
             {
                 Console.WriteLine($"[screen] {shown.Last().GetType().Name} \"{shown.Last().Title}\"");
@@ -197,7 +201,7 @@ namespace Onstage.Host
         public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
             await new HttpClient().GetStreamAsync(uri, cancellationToken);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
 
         public void OpenUriAction(Uri uri) => Xamarin.Essentials.Emulator.Record("Launcher: " + uri.AbsoluteUri);
 
@@ -232,6 +236,20 @@ namespace Onstage.Host
             public override Size PixelScreenSize => new Size(1080, 1920);
             public override Size ScaledScreenSize => new Size(360, 640);
             public override double ScalingFactor => 3;
+        }
+
+        /// <summary>The app's private file store (image cache), a folder of the device's data folder.</summary>
+        class AppStore : IIsolatedStorageFile
+        {
+            static string Full(string path) => Path.Combine(Xamarin.Essentials.Emulator.DataDirectory, "app-store", path);
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult<DateTimeOffset>(File.GetLastWriteTimeUtc(Full(path)));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) =>
+                Task.FromResult<Stream>(new FileStream(Full(path), mode, access));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+                Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
         }
 
         class SystemResources : ISystemResourcesProvider

@@ -93,12 +93,20 @@ namespace Xamarin.Essentials
         public TimeSpan Timeout { get; set; }
     }
 
+    /// <summary>The device position, only with the location permission granted, as on a phone.</summary>
     public static class Geolocation
     {
-        public static Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Emulator.Position);
-        public static Task<Location> GetLocationAsync() => Task.FromResult(Emulator.Position);
-        public static Task<Location> GetLocationAsync(GeolocationRequest request) => Task.FromResult(Emulator.Position);
-        public static Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Task.FromResult(Emulator.Position);
+        static async Task<Location> Position()
+        {
+            if (await new Permissions.LocationWhenInUse().CheckStatusAsync() != PermissionStatus.Granted)
+                throw new PermissionException("LocationWhenInUse permission was not granted: " + PermissionStatus.Denied);
+            return Emulator.Position;
+        }
+
+        public static Task<Location> GetLastKnownLocationAsync() => Position();
+        public static Task<Location> GetLocationAsync() => Position();
+        public static Task<Location> GetLocationAsync(GeolocationRequest request) => Position();
+        public static Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Position();
     }
 
     public class FeatureNotSupportedException : NotSupportedException

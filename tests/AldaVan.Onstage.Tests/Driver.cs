@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using AldaVan.Onstage.Core;
 using Onstage.Host;
@@ -16,25 +19,47 @@ namespace AldaVan.Onstage.Tests
     static class Driver
     {
         public static readonly Phone Phone = new Phone();
+        public static readonly string ServerAddress = StartServer();
+
+        /// <summary>A device position in Kraków, near the first events of the server's data.</summary>
+        public static readonly Location Krakow = new Location(50.06, 19.94);
+
+        static string StartServer()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            global::Onstage.EventsServer.Server.Start(port);
+            return "http://127.0.0.1:" + port;
+        }
 
         /// <summary>Starts the app as the platform head does, on a device whose data folder is given or new.</summary>
-        public static App Start(string deviceDirectory = null)
+        public static App Start(string deviceDirectory = null, Action device = null)
         {
             Emulator.DataDirectory = deviceDirectory ?? Path.Combine(Path.GetTempPath(), "onstage-tests-" + Guid.NewGuid().ToString("N"));
+            Preferences.Set("ApiEndpoint", ServerAddress);
+            Emulator.Position = Krakow;
+            Emulator.NetworkAccess = NetworkAccess.Internet;
+            Emulator.PermissionAnswer = _ => PermissionStatus.Granted;
+            Permissions.Reset();
+            lock (Phone.Dialogs) Phone.Dialogs.Clear();
+            lock (Emulator.Requests) Emulator.Requests.Clear();
             Phone.AnswerDialog = dialog => dialog.Buttons.FirstOrDefault();
+            device?.Invoke();
             var app = Phone.Invoke(() => new App());
             Phone.Invoke(app.SendStart);
             WaitFor(() => app.MainPage != null);
             return app;
         }
 
-        /// <summary>Starts a device that has already been through onboarding.</summary>
-        public static App StartPastOnboarding()
+        /// <summary>Starts a device that has already been through onboarding; device sets up what it reports.</summary>
+        public static App StartPastOnboarding(Action device = null)
         {
             var directory = Path.Combine(Path.GetTempPath(), "onstage-tests-" + Guid.NewGuid().ToString("N"));
             Emulator.DataDirectory = directory;
             Preferences.Set("ShowOnboarding", false);
-            return Start(directory);
+            return Start(directory, device);
         }
 
         /// <summary>Waits until the probe gives a value (not null, not false), letting the UI thread run.</summary>
@@ -51,5 +76,34 @@ namespace AldaVan.Onstage.Tests
         }
 
         public static TPage WaitForPage<TPage>() where TPage : Page => WaitFor(() => Phone.ShownPage as TPage);
+
+        /// <summary>The elements under root, list rows included, that are of type T and match.</summary>
+        public static List<T> FindAll<T>(Element root, Func<T, bool> match = null) where T : Element => Phone.Invoke(() =>
+        {
+            var found = new List<T>();
+            void Walk(Element element)
+            {
+                if (element is T typed && (match == null || match(typed))) found.Add(typed);
+                var children = element is ListView list ? list.TemplatedItems.Cast<Element>() : ((IElementController)element).LogicalChildren;
+                foreach (var child in children.ToList()) Walk(child);
+            }
+            Walk(root);
+            return found;
+        });
+
+        public static T Find<T>(Element root, Func<T, bool> match = null) where T : Element => FindAll(root, match).First();
+
+        /// <summary>Taps a view: runs its tap gesture, or clicks it when it is a button.</summary>
+        public static void Tap(View view) => Phone.Invoke(() =>
+        {
+            if (view is IButtonController button) button.SendClicked();
+            else foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>()) tap.SendTapped(view);
+        });
+
+        /// <summary>The last dialog the app showed, once it shows one with the given title.</summary>
+        public static Dialog WaitForDialog(string title) => WaitFor(() =>
+        {
+            lock (Phone.Dialogs) return Phone.Dialogs.LastOrDefault(d => d.Title == title);
+        });
     }
 }
