@@ -136,7 +136,6 @@ namespace AldaVan.Onstage.Core.Views {
             eventsListView.IsPullToRefreshEnabled = true;
             eventsListView.SetBinding (ListView.IsRefreshingProperty, "IsRefreshing");
             eventsListView.SetBinding (ListView.RefreshCommandProperty, "RefreshCommand");
-            eventsListView.SelectionMode = ListViewSelectionMode.None;
             eventsListView.Style = (Style)Application.Current.Resources["BaseListStyle"];
 
             var templateLoader = new EventItemTemplate { root = this };

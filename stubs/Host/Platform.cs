@@ -61,8 +61,7 @@ namespace Onstage.Host
         public Phone(string language = "en-US")
         {
             Current = this;
-            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture =
-                CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo(language);
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo(language);
             _uiThread = new Thread(Loop) { IsBackground = true, Name = "UI" };
             _uiThread.Start();
             Device.PlatformServices = this;
