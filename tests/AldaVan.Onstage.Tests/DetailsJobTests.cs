@@ -287,10 +287,20 @@ namespace AldaVan.Onstage.Tests
             var (page, viewModel) = OpenDetails("Beethoven Symphonies");
             Assert.False(viewModel.LiveStreamEnabled);
 
-            Phone.Invoke(() => viewModel.OpenStreamCommand.Execute(null));
+            var shown = new System.Collections.Generic.List<Page>();
+            void Record(Page shownPage) => shown.Add(shownPage);
+            Phone.PageShown += Record;
+            try
+            {
+                Phone.Invoke(() => viewModel.OpenStreamCommand.Execute(null));
 
-            WaitForPage<LiveStreamPage>();
-            Assert.Same(page, WaitForPage<EventDetailsPage>());
+                WaitFor(() => shown.OfType<LiveStreamPage>().Any());
+                Assert.Same(page, WaitForPage<EventDetailsPage>());
+            }
+            finally
+            {
+                Phone.PageShown -= Record;
+            }
         }
     }
 }
