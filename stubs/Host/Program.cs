@@ -31,17 +31,118 @@ namespace Onstage.Host
             var seconds = options.TryGetValue("seconds", out var s) ? int.Parse(s, CultureInfo.InvariantCulture) : 10;
 
             var phone = new Phone();
+            if (options.TryGetValue("calendars", out var calendars))
+                Plugin.Calendars.CrossCalendars.Device.Calendars.AddRange(calendars.Split(',').Select(name =>
+                    new Plugin.Calendars.Abstractions.Calendar { Name = name, ExternalID = name }));
+            var interactive = options.ContainsKey("interactive");
+            if (interactive)
+                phone.AnswerDialog = dialog =>
+                {
+                    Console.WriteLine($"[dialog] {dialog.Title}: {dialog.Message} [{string.Join(" | ", dialog.Buttons)}] answer? ");
+                    var answer = Console.ReadLine()?.Trim();
+                    return dialog.Buttons.FirstOrDefault(b => string.Equals(b, answer, StringComparison.OrdinalIgnoreCase));
+                };
             phone.PageShown += page => phone.BeginInvokeOnMainThread(() => Console.WriteLine(Describe(page)));
             var app = phone.Invoke(() => new App());
             phone.Invoke(app.SendStart);
-            Thread.Sleep(TimeSpan.FromSeconds(seconds));
+            if (interactive)
+                for (string line; (line = Console.ReadLine()) != null && line.Trim() != "quit";)
+                    Do(phone, app, line.Trim());
+            else
+                Thread.Sleep(TimeSpan.FromSeconds(seconds));
             phone.Settle();
             Console.WriteLine(Describe(phone.ShownPage));
             phone.Invoke(app.SendSleep);
             return 0;
         }
 
-        /// <summary>The texts a page shows, top to bottom, with each list's rows.</summary>
+        /// <summary>Does what a person does on the screen: one command a line (see README).</summary>
+        static void Do(Phone phone, App app, string command)
+        {
+            var (verb, argument) = command.Contains(' ') ? (command[..command.IndexOf(' ')], command[(command.IndexOf(' ') + 1)..]) : (command, "");
+            if (verb == "wait")
+            {
+                Thread.Sleep(TimeSpan.FromSeconds(double.Parse(argument, CultureInfo.InvariantCulture)));
+                return;
+            }
+            try
+            {
+                phone.Invoke(() => Act(phone, app, verb, argument));
+            }
+            catch (Exception exception)
+            {
+                Console.WriteLine($"cannot {command}: {exception.Message}");
+            }
+        }
+
+        static void Act(Phone phone, App app, string verb, string argument)
+        {
+            {
+                var page = phone.ShownPage;
+                var list = Views(page).OfType<ListView>().FirstOrDefault();
+                switch (verb)
+                {
+                    case "show": Console.WriteLine(Describe(page)); break;
+                    case "tab": ((TabbedPage)app.MainPage).CurrentPage = ((TabbedPage)app.MainPage).Children[int.Parse(argument)]; break;
+                    case "row": list?.NotifyRowTapped(int.Parse(argument), null); break;
+                    case "more": list?.SendCellAppearing(list.TemplatedItems.Last()); break;
+                    case "refresh": list?.BeginRefresh(); break;
+                    case "search":
+                        var searchBar = Views(page).OfType<SearchBar>().First();
+                        searchBar.Text = argument;
+                        if (argument.Length > 0) ((ISearchBarController)searchBar).OnSearchButtonPressed();
+                        break;
+                    case "rate": Views(page).OfType<Syncfusion.SfRating.XForms.SfRating>().First().Rate(double.Parse(argument, CultureInfo.InvariantCulture)); break;
+                    case "tap": Tap(Views(page).FirstOrDefault(v => string.Equals(TextOf(v), argument, StringComparison.OrdinalIgnoreCase))); break;
+                    case "back": page.Navigation.PopAsync(); break;
+                    case "sleep": app.SendSleep(); break;
+                    case "resume": app.SendResume(); break;
+                    default: Console.WriteLine("commands: show, tab N, row N, more, refresh, search TEXT, rate N, tap TEXT, back, sleep, resume, wait SECONDS, quit"); break;
+                }
+            }
+        }
+
+        /// <summary>Taps a view, or the nearest of its parents that reacts to a tap.</summary>
+        static void Tap(Element element)
+        {
+            for (; element != null; element = element.Parent)
+            {
+                if (element is IButtonController button && element is VisualElement { IsVisible: true })
+                {
+                    button.SendClicked();
+                    return;
+                }
+                if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+                {
+                    foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>()) tap.SendTapped(view);
+                    return;
+                }
+            }
+            Console.WriteLine("nothing to tap there");
+        }
+
+        /// <summary>What a view shows a person: its text, or an icon's name.</summary>
+        static string TextOf(Element element) => element switch
+        {
+            Label label => (label.FormattedText?.ToString() ?? label.Text)?.Trim(),
+            Button button => button.Text,
+            ImageButton { Source: FileImageSource file } => $"[{file.File}]",
+            BoxView box when box.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap => $"[{tap.CommandParameter ?? "close"}]",
+            _ => null
+        };
+
+        /// <summary>The visible views of a page, top to bottom, list rows included.</summary>
+        static IEnumerable<Element> Views(Element element)
+        {
+            if (element is VisualElement { IsVisible: false }) yield break;
+            yield return element;
+            var children = element is ListView list ? list.TemplatedItems.Cast<Element>() : ((IElementController)element).LogicalChildren;
+            foreach (var child in children.ToList())
+            foreach (var view in Views(child))
+                yield return view;
+        }
+
+        /// <summary>The texts a page shows, top to bottom (list rows marked), for a person to read.</summary>
         public static string Describe(Page page)
         {
             if (page == null) return "(no page)";
@@ -49,27 +150,12 @@ namespace Onstage.Host
             for (var parent = page.Parent; parent != null; parent = parent.Parent)
                 if (parent is TabbedPage tabbed)
                     lines.Add("  tabs: " + string.Join(" | ", tabbed.Children.Select(c => c == tabbed.CurrentPage ? $"[{c.Title}]" : c.Title)));
-            void Walk(Element element, string indent)
+            foreach (var view in Views(page))
             {
-                if (element is VisualElement visual && !visual.IsVisible) return;
-                switch (element)
-                {
-                    case Label label:
-                        var text = label.FormattedText?.ToString() ?? label.Text;
-                        if (!string.IsNullOrWhiteSpace(text)) lines.Add(indent + text.Trim());
-                        return;
-                    case ListView list:
-                        foreach (var cell in list.TemplatedItems.OfType<ViewCell>())
-                        {
-                            lines.Add(indent + "- row");
-                            Walk(cell.View, indent + "  ");
-                        }
-                        return;
-                }
-                foreach (var child in ((IElementController)element).LogicalChildren)
-                    Walk(child, indent);
+                if (view is ViewCell) lines.Add("  - row");
+                var text = TextOf(view);
+                if (!string.IsNullOrWhiteSpace(text)) lines.Add("    " + text);
             }
-            Walk(page, "  ");
             return string.Join(Environment.NewLine, lines);
         }
     }
