@@ -19,6 +19,8 @@ namespace Xamarin.Essentials
         public static NetworkAccess NetworkAccess { get; set; } = NetworkAccess.Internet;
         public static List<ConnectionProfile> Profiles { get; } = new List<ConnectionProfile> { ConnectionProfile.WiFi };
         public static Func<string, PermissionStatus> PermissionAnswer { get; set; } = _ => PermissionStatus.Granted;
+        /// <summary>Permissions the app's manifest does not declare: asking for them throws, as on Android.</summary>
+        public static HashSet<string> UndeclaredPermissions { get; } = new HashSet<string>();
         /// <summary>Every request handed to another app of the device, in order, as "App: detail".</summary>
         public static List<string> Requests { get; } = new List<string>();
 
@@ -135,13 +137,21 @@ namespace Xamarin.Essentials
         {
             string Name => GetType().Name;
 
+            void EnsureDeclared()
+            {
+                if (Emulator.UndeclaredPermissions.Contains(Name))
+                    throw new PermissionException($"You need to declare the {Name} permission in the app's manifest.");
+            }
+
             public Task<PermissionStatus> CheckStatusAsync()
             {
+                EnsureDeclared();
                 lock (Answers) return Task.FromResult(Answers.TryGetValue(Name, out var status) ? status : PermissionStatus.Unknown);
             }
 
             public Task<PermissionStatus> RequestAsync()
             {
+                EnsureDeclared();
                 var status = Emulator.PermissionAnswer(Name);
                 lock (Answers) Answers[Name] = status;
                 return Task.FromResult(status);

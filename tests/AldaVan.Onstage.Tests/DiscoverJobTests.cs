@@ -63,6 +63,17 @@ namespace AldaVan.Onstage.Tests
         }
 
         [Fact]
+        public void J4_a_permission_failure_with_results_asks_to_open_the_app_settings()
+        {
+            StartPastOnboarding(() => Emulator.UndeclaredPermissions.Add("LocationWhenInUse"));
+            var page = WaitForPage<DiscoverPage>();
+
+            Assert.Equal(Translations.EnableLocationPermissions, WaitForDialog(Translations.Info).Message);
+            Assert.Equal("Settings: app settings", WaitFor(() => Emulator.Requests.LastOrDefault()));
+            Assert.Equal(10, ((DiscoverViewModel)page.BindingContext).Events.Count);
+        }
+
+        [Fact]
         public void J5_pull_to_refresh_reloads_and_the_spinner_stops()
         {
             var (_, list, viewModel) = OpenDiscover();

@@ -43,6 +43,7 @@ namespace AldaVan.Onstage.Tests
             Emulator.NetworkAccess = NetworkAccess.Internet;
             Emulator.PermissionAnswer = _ => PermissionStatus.Granted;
             Permissions.Reset();
+            Emulator.UndeclaredPermissions.Clear();
             lock (Phone.Dialogs) Phone.Dialogs.Clear();
             lock (Emulator.Requests) Emulator.Requests.Clear();
             Phone.AnswerDialog = dialog => dialog.Buttons.FirstOrDefault();

@@ -55,8 +55,15 @@ namespace AldaVan.Onstage.Tests
             Phone.Invoke(app.SendSleep);
             WaitFor(() => !storage.GetValue<bool>("connectedToSSIDKey"));
             Phone.Invoke(app.SendResume);
-
             Assert.False(viewModel.LiveStreamEnabled);
+
+            var list = Find<ListView>(discover);
+            WaitFor(() => viewModel.Events.Count > 0);
+            Phone.Invoke(() => list.NotifyRowTapped(0, null));
+            var details = (EventDetailsViewModel)WaitForPage<EventDetailsPage>().BindingContext;
+            WaitFor(() => details.LiveStreamEnabled);
+            Phone.Invoke(app.SendResume);
+            Assert.False(details.LiveStreamEnabled);
         }
     }
 }
