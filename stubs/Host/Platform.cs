@@ -156,6 +156,36 @@ namespace Onstage.Host
             }
         }
 
+        /// <summary>Taps a view, or the nearest of its parents that reacts to a tap.</summary>
+        public static void Tap(Element element)
+        {
+            for (; element != null; element = element.Parent)
+            {
+                if (element is IButtonController button && element is VisualElement { IsVisible: true })
+                {
+                    button.SendClicked();
+                    return;
+                }
+                if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+                {
+                    foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>()) tap.SendTapped(view);
+                    return;
+                }
+            }
+            Console.WriteLine("nothing to tap there");
+        }
+
+        /// <summary>The visible views of a page, top to bottom, list rows included.</summary>
+        public static IEnumerable<Element> Views(Element element)
+        {
+            if (element is VisualElement { IsVisible: false }) yield break;
+            yield return element;
+            var children = element is ListView list ? list.TemplatedItems.Cast<Element>() : ((IElementController)element).LogicalChildren;
+            foreach (var child in children.ToList())
+            foreach (var view in Views(child))
+                yield return view;
+        }
+
         public bool IsInvokeRequired => Thread.CurrentThread != _uiThread;
 
         public string RuntimePlatform => Device.Android;

@@ -79,7 +79,7 @@ namespace Onstage.Host
         {
             {
                 var page = phone.ShownPage;
-                var list = Views(page).OfType<ListView>().FirstOrDefault();
+                var list = Phone.Views(page).OfType<ListView>().FirstOrDefault();
                 switch (verb)
                 {
                     case "show": Console.WriteLine(Describe(page)); break;
@@ -88,37 +88,18 @@ namespace Onstage.Host
                     case "more": list?.SendCellAppearing(list.TemplatedItems.Last()); break;
                     case "refresh": list?.BeginRefresh(); break;
                     case "search":
-                        var searchBar = Views(page).OfType<SearchBar>().First();
+                        var searchBar = Phone.Views(page).OfType<SearchBar>().First();
                         searchBar.Text = argument;
                         if (argument.Length > 0) ((ISearchBarController)searchBar).OnSearchButtonPressed();
                         break;
-                    case "rate": Views(page).OfType<Syncfusion.SfRating.XForms.SfRating>().First().Rate(double.Parse(argument, CultureInfo.InvariantCulture)); break;
-                    case "tap": Tap(Views(page).FirstOrDefault(v => string.Equals(TextOf(v), argument, StringComparison.OrdinalIgnoreCase))); break;
+                    case "rate": Phone.Views(page).OfType<Syncfusion.SfRating.XForms.SfRating>().First().Rate(double.Parse(argument, CultureInfo.InvariantCulture)); break;
+                    case "tap": Phone.Tap(Phone.Views(page).FirstOrDefault(v => string.Equals(TextOf(v), argument, StringComparison.OrdinalIgnoreCase))); break;
                     case "back": page.Navigation.PopAsync(); break;
                     case "sleep": app.SendSleep(); break;
                     case "resume": app.SendResume(); break;
                     default: Console.WriteLine("commands: show, tab N, row N, more, refresh, search TEXT, rate N, tap TEXT, back, sleep, resume, wait SECONDS, quit"); break;
                 }
             }
-        }
-
-        /// <summary>Taps a view, or the nearest of its parents that reacts to a tap.</summary>
-        static void Tap(Element element)
-        {
-            for (; element != null; element = element.Parent)
-            {
-                if (element is IButtonController button && element is VisualElement { IsVisible: true })
-                {
-                    button.SendClicked();
-                    return;
-                }
-                if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
-                {
-                    foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>()) tap.SendTapped(view);
-                    return;
-                }
-            }
-            Console.WriteLine("nothing to tap there");
         }
 
         /// <summary>What a view shows a person: its text, or an icon's name.</summary>
@@ -131,17 +112,6 @@ namespace Onstage.Host
             _ => null
         };
 
-        /// <summary>The visible views of a page, top to bottom, list rows included.</summary>
-        static IEnumerable<Element> Views(Element element)
-        {
-            if (element is VisualElement { IsVisible: false }) yield break;
-            yield return element;
-            var children = element is ListView list ? list.TemplatedItems.Cast<Element>() : ((IElementController)element).LogicalChildren;
-            foreach (var child in children.ToList())
-            foreach (var view in Views(child))
-                yield return view;
-        }
-
         /// <summary>The texts a page shows, top to bottom (list rows marked), for a person to read.</summary>
         public static string Describe(Page page)
         {
@@ -150,7 +120,7 @@ namespace Onstage.Host
             for (var parent = page.Parent; parent != null; parent = parent.Parent)
                 if (parent is TabbedPage tabbed)
                     lines.Add("  tabs: " + string.Join(" | ", tabbed.Children.Select(c => c == tabbed.CurrentPage ? $"[{c.Title}]" : c.Title)));
-            foreach (var view in Views(page))
+            foreach (var view in Phone.Views(page))
             {
                 if (view is ViewCell) lines.Add("  - row");
                 var text = TextOf(view);

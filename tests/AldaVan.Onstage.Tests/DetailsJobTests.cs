@@ -206,7 +206,7 @@ namespace AldaVan.Onstage.Tests
                 Permissions.Reset();
                 Emulator.PermissionAnswer = name => name == "CalendarWrite" ? PermissionStatus.Denied : PermissionStatus.Granted;
                 Phone.Invoke(() => viewModel.AddEventToCalendarCommand.Execute(null));
-                Assert.Equal(Translations.MissingCalendarPermissions, WaitForDialog(Translations.Error).Message);
+                WaitForDialog(Translations.Error, Translations.MissingCalendarPermissions);
                 Assert.Empty(calendar.Events);
             }
             finally

@@ -131,7 +131,7 @@ namespace AldaVan.Onstage.Tests
 
             Tap(star);
             WaitFor(() => !item.IsStored);
-            Assert.Equal(Translations.RemovedFromFavorites, WaitForDialog(Translations.Info).Message);
+            WaitForDialog(Translations.Info, Translations.RemovedFromFavorites);
             Assert.False(DependencyService.Resolve<IStorageService>().IsSavedAsync(item).Result);
         }
 

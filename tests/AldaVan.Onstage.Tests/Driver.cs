@@ -78,33 +78,19 @@ namespace AldaVan.Onstage.Tests
 
         public static TPage WaitForPage<TPage>() where TPage : Page => WaitFor(() => Phone.ShownPage as TPage);
 
-        /// <summary>The elements under root, list rows included, that are of type T and match.</summary>
-        public static List<T> FindAll<T>(Element root, Func<T, bool> match = null) where T : Element => Phone.Invoke(() =>
-        {
-            var found = new List<T>();
-            void Walk(Element element)
-            {
-                if (element is T typed && (match == null || match(typed))) found.Add(typed);
-                var children = element is ListView list ? list.TemplatedItems.Cast<Element>() : ((IElementController)element).LogicalChildren;
-                foreach (var child in children.ToList()) Walk(child);
-            }
-            Walk(root);
-            return found;
-        });
+        /// <summary>The visible elements under root, list rows included, that are of type T and match.</summary>
+        public static List<T> FindAll<T>(Element root, Func<T, bool> match = null) where T : Element =>
+            Phone.Invoke(() => Phone.Views(root).OfType<T>().Where(e => match == null || match(e)).ToList());
 
         public static T Find<T>(Element root, Func<T, bool> match = null) where T : Element => FindAll(root, match).First();
 
-        /// <summary>Taps a view: runs its tap gesture, or clicks it when it is a button.</summary>
-        public static void Tap(View view) => Phone.Invoke(() =>
-        {
-            if (view is IButtonController button) button.SendClicked();
-            else foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>()) tap.SendTapped(view);
-        });
+        /// <summary>Taps a view (or the nearest of its parents that reacts to a tap), as a finger does.</summary>
+        public static void Tap(View view) => Phone.Invoke(() => Phone.Tap(view));
 
-        /// <summary>The last dialog the app showed, once it shows one with the given title.</summary>
-        public static Dialog WaitForDialog(string title) => WaitFor(() =>
+        /// <summary>Waits for the app to show a dialog with the given title (and message, when given).</summary>
+        public static Dialog WaitForDialog(string title, string message = null) => WaitFor(() =>
         {
-            lock (Phone.Dialogs) return Phone.Dialogs.LastOrDefault(d => d.Title == title);
+            lock (Phone.Dialogs) return Phone.Dialogs.LastOrDefault(d => d.Title == title && (message == null || d.Message == message));
         });
     }
 }

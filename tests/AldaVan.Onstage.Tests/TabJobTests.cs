@@ -38,7 +38,7 @@ namespace AldaVan.Onstage.Tests
             WaitForDialog(Translations.Info);
             OpenTab<FavoritesPage>(1);
 
-            var list = Find<ListView>(favorites);
+            var list = WaitFor(() => FindAll<ListView>(favorites).FirstOrDefault());
             WaitFor(() => viewModel.FavoriteEvents?.Count() == 1);
             var texts = FindAll<Label>(list).Select(l => l.Text).ToArray();
             Assert.Equal(new[] { "New Year's Concert", "Krakow Philharmonic" }, texts.Where(t => t == "New Year's Concert" || t == "Krakow Philharmonic"));
