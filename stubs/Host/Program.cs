@@ -33,7 +33,7 @@ namespace Onstage.Host
             var phone = new Phone();
             if (options.TryGetValue("calendars", out var calendars))
                 Plugin.Calendars.CrossCalendars.Device.Calendars.AddRange(calendars.Split(',').Select(name =>
-                    new Plugin.Calendars.Abstractions.Calendar { Name = name, ExternalID = name }));
+                    new Plugin.Calendars.Abstractions.Calendar { Name = name }));
             var interactive = options.ContainsKey("interactive");
             if (interactive)
                 phone.AnswerDialog = dialog =>

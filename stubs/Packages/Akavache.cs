@@ -15,7 +15,6 @@ namespace Akavache
 {
     public interface IBlobCache
     {
-        IObservable<Unit> Flush();
     }
 
     public static class Registrations
@@ -68,12 +67,6 @@ namespace Akavache
             _entries = File.Exists(_path)
                 ? JsonConvert.DeserializeObject<Dictionary<string, Entry>>(File.ReadAllText(_path))
                 : new Dictionary<string, Entry>();
-        }
-
-        public IObservable<Unit> Flush()
-        {
-            Save();
-            return Observable.Return(Unit.Default);
         }
 
         internal void Save()

@@ -11,7 +11,6 @@ namespace Plugin.Calendars.Abstractions
     public class Calendar
     {
         public string Name { get; set; }
-        public string ExternalID { get; set; }
         public bool CanEditEvents { get; set; } = true;
         public List<CalendarEvent> Events { get; } = new List<CalendarEvent>();
     }
@@ -52,7 +51,7 @@ namespace Plugin.Calendars
         {
             lock (Calendars)
             {
-                var stored = Calendars.FirstOrDefault(c => c == calendar || (c.ExternalID != null && c.ExternalID == calendar?.ExternalID))
+                var stored = Calendars.FirstOrDefault(c => c == calendar)
                              ?? throw new ArgumentException("Calendar does not exist on the device.");
                 stored.Events.Add(calendarEvent);
             }

@@ -167,8 +167,8 @@ namespace AldaVan.Onstage.Tests
         public void J17_add_to_calendar_writes_the_event_into_the_chosen_calendar()
         {
             var (page, viewModel) = OpenDetails();
-            var work = new Calendar { Name = "Work", ExternalID = Guid.NewGuid().ToString() };
-            var home = new Calendar { Name = "Home", ExternalID = Guid.NewGuid().ToString() };
+            var work = new Calendar { Name = "Work" };
+            var home = new Calendar { Name = "Home" };
             lock (CrossCalendars.Device.Calendars) CrossCalendars.Device.Calendars.AddRange(new[] { work, home });
             try
             {
@@ -195,7 +195,7 @@ namespace AldaVan.Onstage.Tests
             Phone.Invoke(() => viewModel.AddEventToCalendarCommand.Execute(null));
             Assert.Equal(Translations.NoCalendarsAvailable, WaitForDialog(Translations.Error).Message);
 
-            var calendar = new Calendar { Name = "Home", ExternalID = Guid.NewGuid().ToString() };
+            var calendar = new Calendar { Name = "Home" };
             lock (CrossCalendars.Device.Calendars) CrossCalendars.Device.Calendars.Add(calendar);
             try
             {
