@@ -59,8 +59,5 @@ namespace AldaVan.Onstage.Resources
         public static string Sponsors => Get(nameof(Sponsors));
         public static string Organizers => Get(nameof(Organizers));
         public static string Questionnaire => Get(nameof(Questionnaire));
-        public static string Share => Get(nameof(Share));
-        public static string Navigate => Get(nameof(Navigate));
-        public static string RateEvent => Get(nameof(RateEvent));
     }
 }

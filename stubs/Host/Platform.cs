@@ -39,8 +39,6 @@ namespace Onstage.Host
         readonly Thread _uiThread;
         List<Page> _shown = new List<Page>();
 
-        public static Phone Current { get; private set; }
-
         /// <summary>Every dialog shown, in order.</summary>
         public List<Dialog> Dialogs { get; } = new List<Dialog>();
 
@@ -60,7 +58,6 @@ namespace Onstage.Host
         /// <summary>Starts the phone with its device language.</summary>
         public Phone(string language = "en-US")
         {
-            Current = this;
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo(language);
             _uiThread = new Thread(Loop) { IsBackground = true, Name = "UI" };
             _uiThread.Start();

@@ -1,9 +1,12 @@
 // The start command: does the platform head's part only (starts the host stand-in, creates the real App,
 // sends start) and prints what the app shows. Options: see README.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
 using System.Threading;
 using AldaVan.Onstage.Core;
 using Xamarin.Essentials;
@@ -93,24 +96,50 @@ namespace Onstage.Host
                         if (argument.Length > 0) ((ISearchBarController)searchBar).OnSearchButtonPressed();
                         break;
                     case "rate": Phone.Views(page).OfType<Syncfusion.SfRating.XForms.SfRating>().First().Rate(double.Parse(argument, CultureInfo.InvariantCulture)); break;
-                    case "tap": Phone.Tap(Phone.Views(page).FirstOrDefault(v => string.Equals(TextOf(v), argument, StringComparison.OrdinalIgnoreCase))); break;
-                    case "back": page.Navigation.PopAsync(); break;
+                    case "tap":
+                        var nth = Regex.Match(argument, @"^(.*?)\s+#(\d+)$");
+                        var text = nth.Success ? nth.Groups[1].Value : argument;
+                        Phone.Tap(Phone.Views(page).Where(v => string.Equals(TextOf(v), text, StringComparison.OrdinalIgnoreCase))
+                            .Skip(nth.Success ? int.Parse(nth.Groups[2].Value) - 1 : 0).FirstOrDefault());
+                        break;
+                    case "back":
+                        var modal = app.MainPage.Navigation.ModalStack.LastOrDefault()
+                                    ?? ((app.MainPage as TabbedPage)?.CurrentPage)?.Navigation.ModalStack.LastOrDefault();
+                        if (modal == null) page.Navigation.PopAsync();
+                        else if (!modal.SendBackButtonPressed()) modal.Navigation.PopModalAsync();
+                        break;
                     case "sleep": app.SendSleep(); break;
                     case "resume": app.SendResume(); break;
-                    default: Console.WriteLine("commands: show, tab N, row N, more, refresh, search TEXT, rate N, tap TEXT, back, sleep, resume, wait SECONDS, quit"); break;
+                    default: Console.WriteLine("commands: show, tab N, row N, more, refresh, search TEXT, rate N, tap TEXT [#N], back, sleep, resume, wait SECONDS, quit"); break;
                 }
             }
         }
 
-        /// <summary>What a view shows a person: its text, or an icon's name.</summary>
+        /// <summary>What a view shows a person: its text, an icon's or image's name, a web page, a document or a rating.</summary>
         static string TextOf(Element element) => element switch
         {
             Label label => (label.FormattedText?.ToString() ?? label.Text)?.Trim(),
             Button button => button.Text,
             ImageButton { Source: FileImageSource file } => $"[{file.File}]",
             BoxView box when box.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap => $"[{tap.CommandParameter ?? "close"}]",
+            Image { Source: FileImageSource file } => "image " + file.File,
+            Image { Source: UriImageSource uri } => "image " + uri.Uri,
+            WebView { Source: UrlWebViewSource url } => "web " + url.Url,
+            WebView { Source: HtmlWebViewSource html } => "web: " + Regex.Replace(WebUtility.HtmlDecode(
+                Regex.Replace(html.Html ?? "", @"<(style|script)\b.*?</\1>|<[^>]*>", " ", RegexOptions.Singleline)), @"\s+", " ").Trim(),
+            Syncfusion.SfPdfViewer.XForms.SfPdfViewer { LoadedDocument: { } document } => $"pdf {document.Length} bytes",
+            Syncfusion.SfRating.XForms.SfRating rating => $"rating {rating.Value} of {rating.ItemCount}",
             _ => null
         };
+
+        /// <summary>A carousel's current item, as its template shows it.</summary>
+        static IEnumerable<Element> CurrentItemViews(CarouselView carousel)
+        {
+            if (carousel.ItemsSource is not IList items || carousel.Position < 0 || carousel.Position >= items.Count) return Enumerable.Empty<Element>();
+            var content = (View)carousel.ItemTemplate.CreateContent();
+            content.BindingContext = items[carousel.Position];
+            return Phone.Views(content);
+        }
 
         /// <summary>The texts a page shows, top to bottom (list rows marked), for a person to read.</summary>
         public static string Describe(Page page)
@@ -120,7 +149,7 @@ namespace Onstage.Host
             for (var parent = page.Parent; parent != null; parent = parent.Parent)
                 if (parent is TabbedPage tabbed)
                     lines.Add("  tabs: " + string.Join(" | ", tabbed.Children.Select(c => c == tabbed.CurrentPage ? $"[{c.Title}]" : c.Title)));
-            foreach (var view in Phone.Views(page))
+            foreach (var view in Phone.Views(page).SelectMany(v => v is CarouselView carousel ? CurrentItemViews(carousel).Prepend(v) : new[] { v }))
             {
                 if (view is ViewCell) lines.Add("  - row");
                 var text = TextOf(view);

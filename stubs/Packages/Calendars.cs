@@ -55,7 +55,8 @@ namespace Plugin.Calendars
                              ?? throw new ArgumentException("Calendar does not exist on the device.");
                 stored.Events.Add(calendarEvent);
             }
-            Console.WriteLine($"[calendar] {calendar.Name}: {calendarEvent.Name} {calendarEvent.Start:g}-{calendarEvent.End:t}");
+            Console.WriteLine($"[calendar] {calendar.Name}: {calendarEvent.Name} {calendarEvent.Start:g}-{calendarEvent.End:t}, reminders (minutes before): " +
+                              string.Join(", ", (calendarEvent.Reminders ?? Enumerable.Empty<CalendarEventReminder>()).Select(r => r.TimeBefore.TotalMinutes)));
             return Task.CompletedTask;
         }
     }

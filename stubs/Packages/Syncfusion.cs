@@ -1,4 +1,4 @@
-// Stand-ins for Syncfusion: licence registration (keeps the key it is given and grants nothing) and the
+// Stand-ins for Syncfusion: licence registration (takes the key and grants nothing) and the
 // SfRating control (a plain rating view with its Value and value-changed events; no renderer).
 using System;
 using Xamarin.Forms;
@@ -7,9 +7,9 @@ namespace Syncfusion.Licensing
 {
     public static class SyncfusionLicenseProvider
     {
-        public static string RegisteredKey { get; private set; }
-
-        public static void RegisterLicense(string licenseKey) => RegisteredKey = licenseKey;
+        public static void RegisterLicense(string licenseKey)
+        {
+        }
     }
 }
 
