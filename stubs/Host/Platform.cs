@@ -3,6 +3,7 @@
 // resources, page Appearing/Disappearing as pages are shown, alerts and action sheets (printed and answered
 // by whoever drives the host), and the platform services the app resolves. No rendering.
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
@@ -133,9 +134,7 @@ namespace Onstage.Host
         {
             var shown = new List<Page>();
             var page = Application.Current?.MainPage;
-            var modal = page?.Navigation.ModalStack.LastOrDefault()
-                        ?? ((page as TabbedPage)?.CurrentPage)?.Navigation.ModalStack.LastOrDefault();
-            for (page = modal ?? page; page != null; page = (page as IPageContainer<Page>)?.CurrentPage)
+            for (page = TopModal(page) ?? page; page != null; page = (page as IPageContainer<Page>)?.CurrentPage)
                 shown.Add(page);
             if (shown.SequenceEqual(_shown)) return;
             var previous = _shown;
@@ -152,6 +151,10 @@ namespace Onstage.Host
                 PageShown?.Invoke(shown.Last());
             }
         }
+
+        /// <summary>The top modal page over the main page or its current tab, or null.</summary>
+        public static Page TopModal(Page main) => main?.Navigation.ModalStack.LastOrDefault()
+                                                  ?? ((main as TabbedPage)?.CurrentPage)?.Navigation.ModalStack.LastOrDefault();
 
         /// <summary>Taps a view, or the nearest of its parents that reacts to a tap.</summary>
         public static void Tap(Element element)
@@ -172,15 +175,28 @@ namespace Onstage.Host
             Console.WriteLine("nothing to tap there");
         }
 
-        /// <summary>The visible views of a page, top to bottom, list rows included.</summary>
+        /// <summary>The visible views of a page, top to bottom, list rows and a carousel's current item included.</summary>
         public static IEnumerable<Element> Views(Element element)
         {
             if (element is VisualElement { IsVisible: false }) yield break;
             yield return element;
-            var children = element is ListView list ? list.TemplatedItems.Cast<Element>() : ((IElementController)element).LogicalChildren;
+            var children = element switch
+            {
+                ListView list => list.TemplatedItems.Cast<Element>(),
+                CarouselView { ItemsSource: IList items } carousel when carousel.Position >= 0 && carousel.Position < items.Count =>
+                    new[] { ItemView(carousel.ItemTemplate, items[carousel.Position]) },
+                _ => ((IElementController)element).LogicalChildren
+            };
             foreach (var child in children.ToList())
             foreach (var view in Views(child))
                 yield return view;
+        }
+
+        static Element ItemView(DataTemplate template, object item)
+        {
+            var view = (View)template.CreateContent();
+            view.BindingContext = item;
+            return view;
         }
 
         public bool IsInvokeRequired => Thread.CurrentThread != _uiThread;

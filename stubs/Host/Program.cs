@@ -1,7 +1,6 @@
 // The start command: does the platform head's part only (starts the host stand-in, creates the real App,
 // sends start) and prints what the app shows. Options: see README.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -80,38 +79,35 @@ namespace Onstage.Host
 
         static void Act(Phone phone, App app, string verb, string argument)
         {
+            var page = phone.ShownPage;
+            var list = Phone.Views(page).OfType<ListView>().FirstOrDefault();
+            switch (verb)
             {
-                var page = phone.ShownPage;
-                var list = Phone.Views(page).OfType<ListView>().FirstOrDefault();
-                switch (verb)
-                {
-                    case "show": Console.WriteLine(Describe(page)); break;
-                    case "tab": ((TabbedPage)app.MainPage).CurrentPage = ((TabbedPage)app.MainPage).Children[int.Parse(argument)]; break;
-                    case "row": list?.NotifyRowTapped(int.Parse(argument), null); break;
-                    case "more": list?.SendCellAppearing(list.TemplatedItems.Last()); break;
-                    case "refresh": list?.BeginRefresh(); break;
-                    case "search":
-                        var searchBar = Phone.Views(page).OfType<SearchBar>().First();
-                        searchBar.Text = argument;
-                        if (argument.Length > 0) ((ISearchBarController)searchBar).OnSearchButtonPressed();
-                        break;
-                    case "rate": Phone.Views(page).OfType<Syncfusion.SfRating.XForms.SfRating>().First().Rate(double.Parse(argument, CultureInfo.InvariantCulture)); break;
-                    case "tap":
-                        var nth = Regex.Match(argument, @"^(.*?)\s+#(\d+)$");
-                        var text = nth.Success ? nth.Groups[1].Value : argument;
-                        Phone.Tap(Phone.Views(page).Where(v => string.Equals(TextOf(v), text, StringComparison.OrdinalIgnoreCase))
-                            .Skip(nth.Success ? int.Parse(nth.Groups[2].Value) - 1 : 0).FirstOrDefault());
-                        break;
-                    case "back":
-                        var modal = app.MainPage.Navigation.ModalStack.LastOrDefault()
-                                    ?? ((app.MainPage as TabbedPage)?.CurrentPage)?.Navigation.ModalStack.LastOrDefault();
-                        if (modal == null) page.Navigation.PopAsync();
-                        else if (!modal.SendBackButtonPressed()) modal.Navigation.PopModalAsync();
-                        break;
-                    case "sleep": app.SendSleep(); break;
-                    case "resume": app.SendResume(); break;
-                    default: Console.WriteLine("commands: show, tab N, row N, more, refresh, search TEXT, rate N, tap TEXT [#N], back, sleep, resume, wait SECONDS, quit"); break;
-                }
+                case "show": Console.WriteLine(Describe(page)); break;
+                case "tab": ((TabbedPage)app.MainPage).CurrentPage = ((TabbedPage)app.MainPage).Children[int.Parse(argument)]; break;
+                case "row": list?.NotifyRowTapped(int.Parse(argument), null); break;
+                case "more": list?.SendCellAppearing(list.TemplatedItems.Last()); break;
+                case "refresh": list?.BeginRefresh(); break;
+                case "search":
+                    var searchBar = Phone.Views(page).OfType<SearchBar>().First();
+                    searchBar.Text = argument;
+                    if (argument.Length > 0) ((ISearchBarController)searchBar).OnSearchButtonPressed();
+                    break;
+                case "rate": Phone.Views(page).OfType<Syncfusion.SfRating.XForms.SfRating>().First().Rate(double.Parse(argument, CultureInfo.InvariantCulture)); break;
+                case "tap":
+                    var nth = Regex.Match(argument, @"^(.*?)\s+#(\d+)$");
+                    var text = nth.Success ? nth.Groups[1].Value : argument;
+                    Phone.Tap(Phone.Views(page).Where(v => string.Equals(TextOf(v), text, StringComparison.OrdinalIgnoreCase))
+                        .Skip(nth.Success ? int.Parse(nth.Groups[2].Value) - 1 : 0).FirstOrDefault());
+                    break;
+                case "back":
+                    var modal = Phone.TopModal(app.MainPage);
+                    if (modal == null) page.Navigation.PopAsync();
+                    else if (!modal.SendBackButtonPressed()) modal.Navigation.PopModalAsync();
+                    break;
+                case "sleep": app.SendSleep(); break;
+                case "resume": app.SendResume(); break;
+                default: Console.WriteLine("commands: show, tab N, row N, more, refresh, search TEXT, rate N, tap TEXT [#N], back, sleep, resume, wait SECONDS, quit"); break;
             }
         }
 
@@ -132,15 +128,6 @@ namespace Onstage.Host
             _ => null
         };
 
-        /// <summary>A carousel's current item, as its template shows it.</summary>
-        static IEnumerable<Element> CurrentItemViews(CarouselView carousel)
-        {
-            if (carousel.ItemsSource is not IList items || carousel.Position < 0 || carousel.Position >= items.Count) return Enumerable.Empty<Element>();
-            var content = (View)carousel.ItemTemplate.CreateContent();
-            content.BindingContext = items[carousel.Position];
-            return Phone.Views(content);
-        }
-
         /// <summary>The texts a page shows, top to bottom (list rows marked), for a person to read.</summary>
         public static string Describe(Page page)
         {
@@ -149,7 +136,7 @@ namespace Onstage.Host
             for (var parent = page.Parent; parent != null; parent = parent.Parent)
                 if (parent is TabbedPage tabbed)
                     lines.Add("  tabs: " + string.Join(" | ", tabbed.Children.Select(c => c == tabbed.CurrentPage ? $"[{c.Title}]" : c.Title)));
-            foreach (var view in Phone.Views(page).SelectMany(v => v is CarouselView carousel ? CurrentItemViews(carousel).Prepend(v) : new[] { v }))
+            foreach (var view in Phone.Views(page))
             {
                 if (view is ViewCell) lines.Add("  - row");
                 var text = TextOf(view);
