@@ -37,7 +37,7 @@ namespace AldaVan.Onstage.Core.Views
                 return;
             }
 
-            double scrolledY = Math.Abs(e.ScrollY);
+            double scrolledY = e.ScrollY;
             if (scrolledY < 0)
             {
                 _navigationPage.BarBackgroundColor = LightBarBackgroundColor;

@@ -30,7 +30,8 @@ namespace AldaVan.Onstage.Core.Views
         {
             base.OnAppearing();
 
-            await (BindingContext as BaseViewModel)?.InitializeAsync(null);
+            if (BindingContext is BaseViewModel viewModel)
+                await viewModel.InitializeAsync(null);
         }
 
         private void ListView_OnItemSelected(object sender, SelectedItemChangedEventArgs e)

@@ -40,6 +40,9 @@ namespace Onstage.Host
         readonly Thread _uiThread;
         List<Page> _shown = new List<Page>();
 
+        /// <summary>Every exception that reached the UI thread's loop unhandled (on a phone, a crash).</summary>
+        public List<Exception> Unhandled { get; } = new List<Exception>();
+
         /// <summary>Every dialog shown, in order.</summary>
         public List<Dialog> Dialogs { get; } = new List<Dialog>();
 
@@ -102,6 +105,7 @@ namespace Onstage.Host
                 }
                 catch (Exception exception)
                 {
+                    lock (Unhandled) Unhandled.Add(exception);
                     Console.WriteLine("[ui] unhandled " + exception);
                 }
                 if (_queue.Count == 0) UpdateShownPages();

@@ -15,7 +15,12 @@ namespace Xamarin.Essentials
     {
         public static string DataDirectory { get; set; } =
             Environment.GetEnvironmentVariable("ONSTAGE_DEVICE_DIR") ?? Path.Combine(Path.GetTempPath(), "onstage-device");
+        /// <summary>The position a location request finds now; null while the device has no fix.</summary>
         public static Location Position { get; set; }
+        /// <summary>The device's cached fix: the last position a location request found.</summary>
+        public static Location LastKnownPosition { get; set; }
+        /// <summary>Whether the device's location services are on.</summary>
+        public static bool LocationEnabled { get; set; } = true;
         public static NetworkAccess NetworkAccess { get; set; } = NetworkAccess.Internet;
         public static List<ConnectionProfile> Profiles { get; } = new List<ConnectionProfile> { ConnectionProfile.WiFi };
         public static Func<string, PermissionStatus> PermissionAnswer { get; set; } = _ => PermissionStatus.Granted;
@@ -95,17 +100,33 @@ namespace Xamarin.Essentials
         public TimeSpan Timeout { get; set; }
     }
 
-    /// <summary>The device position, only with the location permission granted, as on a phone.</summary>
+    /// <summary>
+    /// The device position, only with the location permission granted, as on a phone: a location request
+    /// finds the current fix (and keeps it as the last known one), or fails with location services off.
+    /// </summary>
     public static class Geolocation
     {
-        static async Task<Location> Position()
+        static async Task EnsurePermission()
         {
             if (await new Permissions.LocationWhenInUse().CheckStatusAsync() != PermissionStatus.Granted)
                 throw new PermissionException("LocationWhenInUse permission was not granted: " + PermissionStatus.Denied);
+        }
+
+        static async Task<Location> Position()
+        {
+            await EnsurePermission();
+            if (!Emulator.LocationEnabled)
+                throw new FeatureNotEnabledException("Location services are not enabled on device.");
+            if (Emulator.Position != null) Emulator.LastKnownPosition = Emulator.Position;
             return Emulator.Position;
         }
 
-        public static Task<Location> GetLastKnownLocationAsync() => Position();
+        public static async Task<Location> GetLastKnownLocationAsync()
+        {
+            await EnsurePermission();
+            return Emulator.LastKnownPosition;
+        }
+
         public static Task<Location> GetLocationAsync() => Position();
         public static Task<Location> GetLocationAsync(GeolocationRequest request) => Position();
         public static Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Position();

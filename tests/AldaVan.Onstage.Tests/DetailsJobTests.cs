@@ -112,6 +112,14 @@ namespace AldaVan.Onstage.Tests
 
             Tap(Find<ImageButton>(viewer));
             WaitForPage<EventDetailsPage>();
+
+            // Offline the download fails: the viewer stops being busy and nothing escapes to the UI thread.
+            Emulator.NetworkAccess = NetworkAccess.None;
+            Tap(Find<DetailSectionButtonTemplate>(page, b => (b.BindingContext as NoteViewModel)?.Title == "Radetzky March"));
+            var failed = WaitForPage<PdfViewerPage>();
+            WaitFor(() => !((PdfViewerViewModel)failed.BindingContext).IsBusy);
+            Assert.Null(Find<SfPdfViewer>(failed).LoadedDocument);
+            Assert.Empty(Phone.Unhandled);
         }
 
         [Fact]
@@ -261,7 +269,14 @@ namespace AldaVan.Onstage.Tests
             WaitFor(() => (tab.CurrentPage as EventDetailsPage)?.Title == "Family Concert");
 
             Tap(Find<ImageButton>(atPlace, b => b.Command == placeViewModel.BackCommand));
-            WaitFor(() => Phone.ShownPage is EventDetailsPage shown && shown != page);
+            var shown = WaitFor(() => Phone.ShownPage is EventDetailsPage details && details != page ? details : null);
+
+            // Offline, tapping the place opens nothing and nothing escapes to the UI thread.
+            Emulator.NetworkAccess = NetworkAccess.None;
+            Tap(shown.FindByName<Label>("PlaceLabel"));
+            Phone.Settle();
+            Assert.Same(shown, Phone.ShownPage);
+            Assert.Empty(Phone.Unhandled);
         }
 
         [Fact]

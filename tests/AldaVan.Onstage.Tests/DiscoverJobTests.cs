@@ -1,6 +1,8 @@
 using System.Linq;
 using System.Threading.Tasks;
+using AldaVan.Onstage.Core.Dtos;
 using AldaVan.Onstage.Core.Exceptions;
+using AldaVan.Onstage.Core.Services.Cache;
 using AldaVan.Onstage.Core.Services.Network;
 using AldaVan.Onstage.Core.Services.Storage;
 using AldaVan.Onstage.Core.ViewModels.Discover;
@@ -48,6 +50,7 @@ namespace AldaVan.Onstage.Tests
         [InlineData("no position")]
         [InlineData("no permission")]
         [InlineData("no network")]
+        [InlineData("location off")]
         public void J4_a_missing_position_permission_or_network_shows_its_banner(string missing)
         {
             StartPastOnboarding(() =>
@@ -55,11 +58,18 @@ namespace AldaVan.Onstage.Tests
                 if (missing == "no position") Emulator.Position = null;
                 if (missing == "no permission") Emulator.PermissionAnswer = _ => PermissionStatus.Denied;
                 if (missing == "no network") Emulator.NetworkAccess = NetworkAccess.None;
+                if (missing == "location off") Emulator.LocationEnabled = false;
             });
             var page = WaitForPage<DiscoverPage>();
 
-            var expected = missing == "no network" ? Translations.UnableToDownloadNoInternet : Translations.MissingLocationPermissions;
+            var expected = missing switch
+            {
+                "no network" => Translations.UnableToDownloadNoInternet,
+                "location off" => Translations.LocationNotSupportedInDevice,
+                _ => Translations.MissingLocationPermissions
+            };
             Assert.Equal(expected, Banner(page));
+            Assert.Empty(Phone.Unhandled);
         }
 
         [Fact]
@@ -74,26 +84,40 @@ namespace AldaVan.Onstage.Tests
         }
 
         [Fact]
-        public void J5_pull_to_refresh_reloads_and_the_spinner_stops()
+        public void J5_pull_to_refresh_reloads_from_the_current_position_on_the_ui_thread_and_the_spinner_stops()
         {
             var (_, list, viewModel) = OpenDiscover();
             Phone.Invoke(() => viewModel.Events.Clear());
+            var changedOffUiThread = false;
+            viewModel.Events.CollectionChanged += (_, _) => changedOffUiThread |= Phone.IsInvokeRequired;
+            Emulator.Position = new Location(48.2, 16.37);
 
             Phone.Invoke(list.BeginRefresh);
 
             WaitFor(() => viewModel.Events.Count == 10 && !list.IsRefreshing);
-            Assert.Equal("New Year's Concert", Titles(viewModel)[0]);
+            Assert.Equal("Piano Recital", Titles(viewModel)[0]);
+            Assert.False(changedOffUiThread);
         }
 
         [Fact]
         public void J6_reaching_the_last_row_appends_the_next_page()
         {
-            var (_, list, viewModel) = OpenDiscover();
+            var (page, list, viewModel) = OpenDiscover();
 
             Phone.Invoke(() => list.SendCellAppearing(list.TemplatedItems.Last()));
 
             WaitFor(() => viewModel.Events.Count == 14);
             Assert.Equal(14, Titles(viewModel).Distinct().Count());
+
+            // After a search is cleared, load more starts again from the second page.
+            var searchBar = Find<SearchBar>(page);
+            Phone.Invoke(() => searchBar.Text = "chopin");
+            Phone.Invoke(((ISearchBarController)searchBar).OnSearchButtonPressed);
+            WaitFor(() => viewModel.Events.Count == 1);
+            Phone.Invoke(() => searchBar.Text = string.Empty);
+            WaitFor(() => viewModel.Events.Count == 10);
+            Phone.Invoke(() => list.SendCellAppearing(list.TemplatedItems.Last()));
+            WaitFor(() => viewModel.Events.Count == 14);
         }
 
         [Fact]
@@ -144,6 +168,20 @@ namespace AldaVan.Onstage.Tests
 
             var details = WaitForPage<EventDetailsPage>();
             Assert.Equal("Beethoven Symphonies", WaitFor(() => details.Title));
+        }
+
+        [Fact]
+        public void J9_an_item_that_cannot_be_fetched_leaves_the_list_shown_and_not_busy()
+        {
+            var (page, list, viewModel) = OpenDiscover();
+            DependencyService.Resolve<ICacheService<EventDto>>().RemoveAllAsync().Wait();
+            Emulator.NetworkAccess = NetworkAccess.None;
+
+            Phone.Invoke(() => list.NotifyRowTapped(2, null));
+
+            WaitFor(() => !viewModel.IsBusy);
+            Assert.Same(page, Phone.ShownPage);
+            Assert.Empty(Phone.Unhandled);
         }
 
         [Fact]

@@ -40,11 +40,14 @@ namespace AldaVan.Onstage.Tests
             Emulator.DataDirectory = deviceDirectory ?? Path.Combine(Path.GetTempPath(), "onstage-tests-" + Guid.NewGuid().ToString("N"));
             Preferences.Set("ApiEndpoint", ServerAddress);
             Emulator.Position = Krakow;
+            Emulator.LastKnownPosition = null;
+            Emulator.LocationEnabled = true;
             Emulator.NetworkAccess = NetworkAccess.Internet;
             Emulator.PermissionAnswer = _ => PermissionStatus.Granted;
             Permissions.Reset();
             Emulator.UndeclaredPermissions.Clear();
             lock (Phone.Dialogs) Phone.Dialogs.Clear();
+            lock (Phone.Unhandled) Phone.Unhandled.Clear();
             lock (Emulator.Requests) Emulator.Requests.Clear();
             Phone.AnswerDialog = dialog => dialog.Buttons.FirstOrDefault();
             device?.Invoke();

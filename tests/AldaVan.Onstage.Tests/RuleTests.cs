@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -55,6 +56,23 @@ namespace AldaVan.Onstage.Tests
             Assert.Equal("fetch 1", first.Title);
             Assert.Equal("fetch 1", cached.Title);
             Assert.Equal("fetch 3", expired.Title);
+        }
+
+        [Fact]
+        public async Task Forced_refresh_returns_and_keeps_the_fetched_event_over_the_cached_one()
+        {
+            var cache = new DetailsCacheService();
+            var client = Guid.NewGuid().ToString();
+            var fetches = 0;
+            Task<EventDto> Fetch() => Task.FromResult(new EventDto { EventId = "e", Title = $"fetch {++fetches}" });
+            await cache.GetOrFetchAsync(client, "e", Fetch);
+
+            var forced = await cache.GetOrFetchAsync(client, "e", Fetch, forceRefresh: true);
+            var cached = await cache.GetOrFetchAsync(client, "e", Fetch);
+            var all = await cache.GetOrFetchAllAsync(() => Task.FromResult<IEnumerable<EventDto>>(new[] { new EventDto { Title = "fetched" } }), forceRefresh: true);
+
+            Assert.Equal(("fetch 2", "fetch 2", 2), (forced.Title, cached.Title, fetches));
+            Assert.Equal("fetched", Assert.Single(all).Title);
         }
 
         [Fact]

@@ -6,6 +6,7 @@ using AldaVan.Onstage.Core.ViewModels.Settings;
 using AldaVan.Onstage.Core.Views;
 using AldaVan.Onstage.Core.Views.Settings;
 using AldaVan.Onstage.Resources;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 using static AldaVan.Onstage.Tests.Driver;
@@ -51,6 +52,13 @@ namespace AldaVan.Onstage.Tests
             var details = WaitForPage<EventDetailsPage>();
             Assert.Equal("New Year's Concert", WaitFor(() => details.Title));
             Assert.Same(details, ((NavigationPage)favorites.Parent).CurrentPage);
+
+            // Back on the list without network, the failed reload does not escape to the UI thread.
+            Emulator.NetworkAccess = NetworkAccess.None;
+            Phone.Invoke(() => favorites.Navigation.PopAsync());
+            WaitForPage<FavoritesPage>();
+            Phone.Settle();
+            Assert.Empty(Phone.Unhandled);
             DependencyService.Resolve<IStorageService>().RemoveAsync(viewModel.FavoriteEvents.First()).Wait();
         }
 

@@ -28,9 +28,9 @@ namespace AldaVan.Onstage.Core.Services.Cache
         {
             try
             {
-                // When forceRefresh is set, the fetch delegate runs before the cache is read.
+                // When forceRefresh is set, the cache is skipped and the fetched events are returned.
                 if (forceRefresh)
-                    await fetchFunc();
+                    return await fetchFunc();
 
                 var cachedEvents = await Cache.GetAllObjects<T>();
 
@@ -60,9 +60,10 @@ namespace AldaVan.Onstage.Core.Services.Cache
         {
             try
             {
-                // A null fetchFunc is tolerated here and skips the forced call.
+                // A null fetchFunc is tolerated here and skips the forced call. The forced result
+                // replaces the cached entry, so the read below returns it.
                 if (forceRefresh && fetchFunc != null)
-                    await fetchFunc();
+                    await Cache.InsertObject(GetKey(clientId, eventId), await fetchFunc(), defaultExpiryTime ?? DefaultExpiryTime);
 
                 // On a missing or expired entry, the fetched result is stored under the key with
                 // the expiry. A caller-supplied expiry replaces the thirty-minute default.

@@ -48,9 +48,11 @@ namespace AldaVan.Onstage.Core.Services.DeviceLocation
                 var status = await _permissionService.CheckAndRequestPermissionAsync(new Permissions.LocationWhenInUse());
 
                 // Any status other than Granted, such as Denied or Restricted, returns null
-                // instead of throwing, so callers must handle null.
+                // instead of throwing, so callers must handle null. A current fix at the asked
+                // accuracy is tried first, within Timeout; the last known one is the fallback.
                 if (status is PermissionStatus.Granted)
-                    return await _locationProvider.GetLastKnownLocationAsync();
+                    return await _locationProvider.GetLocationAsync(new GeolocationRequest(accuracy, Timeout), cancelToken)
+                           ?? await _locationProvider.GetLastKnownLocationAsync();
 
                 return null;
             }

@@ -121,7 +121,8 @@ namespace AldaVan.Onstage.Core.Services.Navigation
 
                 // The view model is initialised before the push, so the page appears with its data
                 // loaded; a binding context that is not initialisable is skipped.
-                await (page.BindingContext as IInitializableObject)?.InitializeAsync(parameter);
+                if (page.BindingContext is IInitializableObject initializable)
+                    await initializable.InitializeAsync(parameter);
 
                 // When the main page is not tabbed, the page is built and initialised but never
                 // shown.

@@ -32,9 +32,8 @@ namespace AldaVan.Onstage.Core.ViewModels.Details
             }
             catch (System.Exception ex)
             {
+                // Reported and not rethrown: the caller is the command's fire-and-forget lambda.
                 Helpers.AsyncErrorHandler.HandleException(ex);
-                // Rethrown after handling so the caller still sees the failure.
-                throw;
             }
         }
 

@@ -136,10 +136,8 @@ namespace AldaVan.Onstage.Core.ViewModels.Details
             }
             catch (Exception ex)
             {
+                // Reported and not rethrown: the caller is the command's fire-and-forget lambda.
                 AsyncErrorHandler.HandleException(ex);
-                // Rethrown after handling, so the exception escapes into the async lambda of the
-                // command.
-                throw;
             }
         }
 

@@ -59,7 +59,7 @@ namespace AldaVan.Onstage.Core.ViewModels.Details
             try
             {
                 IsBusy = IsBusy = true;
-                // Content stays hidden while busy and is shown only after a valid stream is set.
+                // Content stays hidden while the load runs.
                 IsVisible = !IsBusy;
 
                 var note = _parameter as NoteViewModel;
@@ -69,9 +69,10 @@ namespace AldaVan.Onstage.Core.ViewModels.Details
                 if (note == null || string.IsNullOrWhiteSpace(note.Url))
                     throw new AppException(ExceptionCode.PDF_INVALID);
 
-                // Closes the stream of a previous load before replacing it, so repeated loads do
-                // not leave streams open.
+                // Closes the stream of a previous load and drops it, so repeated loads do not leave
+                // streams open and a failed reload does not keep the closed one.
                 PdfStream?.Close();
+                PdfStream = null;
 
                 var stream = await NetworkManager.Instance.FetchStream(note.Url);
 
@@ -83,16 +84,17 @@ namespace AldaVan.Onstage.Core.ViewModels.Details
                 // previous Title.
                 Title = note.Title;
                 PdfStream = stream;
-
-                // On an exception these lines are skipped, so IsBusy stays true and content stays
-                // hidden.
-                IsBusy = false;
-                IsVisible = !IsBusy;
             }
             catch (Exception ex)
             {
+                // Reported and not rethrown: the caller is the page's OnAppearing, an async void.
                 AsyncErrorHandler.HandleException(ex);
-                throw;
+            }
+            finally
+            {
+                // Cleared on failure too, so the screen never stays busy.
+                IsBusy = false;
+                IsVisible = !IsBusy;
             }
         }
 

@@ -115,20 +115,28 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
                 IsInitialLoad = false;
                 IsBusy = true;
                 
-                // The permission prompt runs on the main thread and is not awaited, so LoadData
-                // below can start before the user has answered.
-                Device.BeginInvokeOnMainThread(async () =>
+                // The permission prompt runs on the main thread and is awaited, so LoadData below
+                // starts only after the user has answered. A failure, such as location services
+                // being off, is reported and LoadData still runs.
+                await Device.InvokeOnMainThreadAsync(async () =>
                 {
-                    var status = await DependencyService
-                        .Resolve<IPermissionService>()
-                        .CheckAndRequestPermissionAsync(new LocationWhenInUse());
-
-                    if (status == PermissionStatus.Granted)
+                    try
                     {
-                        // The position is fetched only after permission is granted and the result
-                        // is discarded; the call warms up the device fix so that
-                        // GetCurrentOrLastLocationAsync has a location to return.
-                        await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium, TimeSpan.FromMinutes(1))).ConfigureAwait(false);
+                        var status = await DependencyService
+                            .Resolve<IPermissionService>()
+                            .CheckAndRequestPermissionAsync(new LocationWhenInUse());
+
+                        if (status == PermissionStatus.Granted)
+                        {
+                            // The position is fetched only after permission is granted and the result
+                            // is discarded; the call warms up the device fix so that
+                            // GetCurrentOrLastLocationAsync has a location to return.
+                            await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium, TimeSpan.FromMinutes(1))).ConfigureAwait(false);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        Crashes.TrackError(ex, new Dictionary<string, string> { {"DiscoverViewModel", ex.Message} });
                     }
                 });
                 
@@ -156,7 +164,7 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
             {
 
                 watch.Start();
-                location = await _locationService.GetCurrentOrLastLocationAsync().ConfigureAwait(false);
+                location = await _locationService.GetCurrentOrLastLocationAsync();
                 watch.Stop();
                 // A null location sets the notification text, and events are then requested at 0,0
                 // so the screen is not left empty.
@@ -168,8 +176,7 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
 
                 watch.Restart();
                 var result = await _networkManager
-                    .DiscoverEventsAsync(location.Latitude, location.Longitude, skip, forceRefresh)
-                    .ConfigureAwait(false);
+                    .DiscoverEventsAsync(location.Latitude, location.Longitude, skip, forceRefresh);
                 watch.Stop();
                 if (result != null && result.Any())
                 {
@@ -186,8 +193,7 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
                 // If location is unsupported, events are still requested at 0,0 so the screen is
                 // not left empty.
                 var resultOnFeatureNotSupportedException = await _networkManager
-                    .DiscoverEventsAsync(0, 0, skip, forceRefresh)
-                    .ConfigureAwait(false);
+                    .DiscoverEventsAsync(0, 0, skip, forceRefresh);
                 if (resultOnFeatureNotSupportedException != null && resultOnFeatureNotSupportedException.Any())
                 {
                     RefreshUI(resultOnFeatureNotSupportedException, forceRefresh);
@@ -202,8 +208,7 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
                 });
                 errorMessage = Translations.LocationNotSupportedInDevice;
                 var resultOnFeatureNotEnabledException = await _networkManager
-                    .DiscoverEventsAsync(0, 0, skip, forceRefresh)
-                    .ConfigureAwait(false);
+                    .DiscoverEventsAsync(0, 0, skip, forceRefresh);
                 if (resultOnFeatureNotEnabledException != null && resultOnFeatureNotEnabledException.Any())
                 {
                     RefreshUI(resultOnFeatureNotEnabledException, forceRefresh);
@@ -216,8 +221,7 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
                     {"DiscoverViewModel", pEx.Message},
                 });
                 var resultOnPermissionException = await _networkManager
-                    .DiscoverEventsAsync(0, 0, skip, forceRefresh)
-                    .ConfigureAwait(false);
+                    .DiscoverEventsAsync(0, 0, skip, forceRefresh);
 
                 // With no fallback results the method returns before the settings prompt; the
                 // finally block still clears IsBusy.
@@ -231,8 +235,7 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
                     Translations.Info, 
                     Translations.EnableLocationPermissions, 
                     Translations.GoToAppSettings, 
-                    Translations.Abort)
-                    .ConfigureAwait(false);
+                    Translations.Abort);
                 
                 if (goToAppSettings)
                     _settingsService.OpenAppSettings();
@@ -291,15 +294,22 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
         private async Task ShowDetails(DiscoverEventViewModel discoverEvent)
         {
             IsBusy = true;
-            // Exceptions are not caught here, so a failure leaves IsBusy set to true.
-            var data = await _networkManager.GetEventDetailsAsync(discoverEvent.ClientId, discoverEvent.EventId);
-            if (data != null)
+            // A failure is reported here, so it does not escape the command and IsBusy is cleared.
+            try
             {
-                await NavigationService.NavigateToAsync<EventDetailsViewModel>(data);
+                var data = await _networkManager.GetEventDetailsAsync(discoverEvent.ClientId, discoverEvent.EventId);
+                if (data != null)
+                {
+                    await NavigationService.NavigateToAsync<EventDetailsViewModel>(data);
+                }
+                else
+                {
+                    await _dialogService.DisplayErrorAlertAsync(Translations.UnableToDownloadNoInternet);
+                }
             }
-            else
+            catch (Exception ex)
             {
-                await _dialogService.DisplayErrorAlertAsync(Translations.UnableToDownloadNoInternet);
+                Crashes.TrackError(ex, new Dictionary<string, string> { {"DiscoverViewModel", ex.Message} });
             }
 
             IsBusy = false;
@@ -350,11 +360,12 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
 
         private async Task OnSearchCommand(string searchText)
         {
-            // A blank query leaves search mode and reloads nearby events from offset 0. It does
-            // not reset _skipPosition, so the next load more continues from the old offset.
+            // A blank query leaves search mode and reloads nearby events from offset 0, where the
+            // next load more continues.
             if (string.IsNullOrWhiteSpace(searchText))
             {
                 _searchMode = false;
+                _skipPosition = 0;
                 await LoadData(true);
                 return;
             }

@@ -644,9 +644,18 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
                 return;
             }
 
-            var eventsAtPlaceViewModel = new EventsAtPlaceViewModel();
-            await eventsAtPlaceViewModel.InitializeAsync(Place);
-            await _navigationService.NavigateToModalAsync<EventsAtPlaceViewModel>(eventsAtPlaceViewModel);
+            // A failed load, e.g. offline, is reported and opens nothing; it does not escape the
+            // command.
+            try
+            {
+                var eventsAtPlaceViewModel = new EventsAtPlaceViewModel();
+                await eventsAtPlaceViewModel.InitializeAsync(Place);
+                await _navigationService.NavigateToModalAsync<EventsAtPlaceViewModel>(eventsAtPlaceViewModel);
+            }
+            catch (Exception ex)
+            {
+                AsyncErrorHandler.HandleException(ex);
+            }
         }
 
         private async Task ShowStream()

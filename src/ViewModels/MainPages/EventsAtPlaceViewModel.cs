@@ -108,7 +108,7 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
 
 		private async Task LoadDataAsync(bool forceRefresh = false)
 		{
-			var events = await FetchDiscoverEventsAsync();
+			var events = await FetchDiscoverEventsAsync(forceRefresh);
 			// Clearing before adding replaces the list instead of appending to it, so repeated
 			// refreshes do not duplicate events.
 			Events.Clear();
@@ -141,8 +141,8 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
 			}
 			catch (Exception ex)
 			{
+				// Reported and not rethrown: the caller is the command's fire-and-forget lambda.
 				AsyncErrorHandler.HandleException(ex);
-				throw;
 			}
 		}
 

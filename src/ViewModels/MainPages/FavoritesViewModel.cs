@@ -91,9 +91,8 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
             }
             catch (Exception exception)
             {
+                // Reported and not rethrown: the caller is the page's OnAppearing, an async void.
                 AsyncErrorHandler.HandleException(exception);
-
-                throw;
             }
         }
 
@@ -111,9 +110,8 @@ namespace AldaVan.Onstage.Core.ViewModels.MainPages
             }
             catch (Exception exception)
             {
+                // Reported and not rethrown: the caller is the command's fire-and-forget lambda.
                 AsyncErrorHandler.HandleException(exception);
-
-                throw;
             }
         }
 
