@@ -41,7 +41,7 @@ namespace AldaVan.Onstage.Tests
         }
 
         [Fact]
-        public async Task Details_cache_serves_until_expiry_then_fetches_again()
+        public async Task Details_cache_serves_until_expiry_or_a_forced_refresh_then_fetches_again()
         {
             var cache = new DetailsCacheService();
             var client = Guid.NewGuid().ToString();
@@ -52,26 +52,14 @@ namespace AldaVan.Onstage.Tests
             var cached = await cache.GetOrFetchAsync(client, "e", Fetch);
             await cache.GetOrFetchAsync(client, "old", Fetch, defaultExpiryTime: DateTimeOffset.Now.AddSeconds(-1));
             var expired = await cache.GetOrFetchAsync(client, "old", Fetch);
+            var forced = await cache.GetOrFetchAsync(client, "e", Fetch, forceRefresh: true);
+            var afterForced = await cache.GetOrFetchAsync(client, "e", Fetch);
+            var all = await cache.GetOrFetchAllAsync(() => Task.FromResult<IEnumerable<EventDto>>(new[] { new EventDto { Title = "fetched" } }), forceRefresh: true);
 
             Assert.Equal("fetch 1", first.Title);
             Assert.Equal("fetch 1", cached.Title);
             Assert.Equal("fetch 3", expired.Title);
-        }
-
-        [Fact]
-        public async Task Forced_refresh_returns_and_keeps_the_fetched_event_over_the_cached_one()
-        {
-            var cache = new DetailsCacheService();
-            var client = Guid.NewGuid().ToString();
-            var fetches = 0;
-            Task<EventDto> Fetch() => Task.FromResult(new EventDto { EventId = "e", Title = $"fetch {++fetches}" });
-            await cache.GetOrFetchAsync(client, "e", Fetch);
-
-            var forced = await cache.GetOrFetchAsync(client, "e", Fetch, forceRefresh: true);
-            var cached = await cache.GetOrFetchAsync(client, "e", Fetch);
-            var all = await cache.GetOrFetchAllAsync(() => Task.FromResult<IEnumerable<EventDto>>(new[] { new EventDto { Title = "fetched" } }), forceRefresh: true);
-
-            Assert.Equal(("fetch 2", "fetch 2", 2), (forced.Title, cached.Title, fetches));
+            Assert.Equal(("fetch 4", "fetch 4", 4), (forced.Title, afterForced.Title, fetches));
             Assert.Equal("fetched", Assert.Single(all).Title);
         }
 
